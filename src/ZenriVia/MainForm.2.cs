@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using DataGridViewEx.DataGridViewExs;
-using DataGridViewEx.Attributes;
 using TX.Framework.WindowUI.Forms;
 using static TX.Framework.WindowUI.Forms.TXMessageBoxExtensions;
 using System.Threading;

@@ -5,7 +5,6 @@ using System.Security.Principal;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using TX.Communication.Protocol;
 using TX.Framework.WindowUI.Forms;
 
 namespace ZenriVia
@@ -195,10 +194,10 @@ namespace ZenriVia
                             MessageBox.Show(tranlate_str("参数设置超出范围"));
                             val1 = 8;
                         }
-                        if ((val1 < 0) || (val2 > 255))
+                        if ((val2 < 0) || (val2 > 255))
                         {
                             MessageBox.Show(tranlate_str("参数设置超出范围"));
-                            val1 = 6;
+                            val2 = 6;
                         }
                         // While no reply is pending, the poll steps through count 1..6 with one
                         // request per pass: ambient temperature, overview, alarms and faults,

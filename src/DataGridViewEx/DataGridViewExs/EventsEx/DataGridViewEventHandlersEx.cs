@@ -9,4 +9,9 @@ namespace DataGridViewEx.DataGridViewExs.EventsEx
     {
 
     }
+
+    /// <summary>
+    /// 单元格按钮点击事件
+    /// </summary>
+    public delegate void DataGridViewButtonClickEventHandler(object sender, DataGridViewButtonClickEventArgs e);
 }

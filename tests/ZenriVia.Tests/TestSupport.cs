@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ZenriVia.Tests
+{
+    /// <summary>
+    /// The BMS stand-in of stubs/bms, started on a pseudo-terminal linked at Path.
+    /// </summary>
+    public sealed class BmsStandIn : IDisposable
+    {
+        private readonly Process process;
+        public string Path { get; private set; }
+
+        public static string RepoRoot
+        {
+            get
+            {
+                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                while (!File.Exists(System.IO.Path.Combine(dir, "ZenriVia.slnx")))
+                    dir = System.IO.Path.GetDirectoryName(dir.TrimEnd('/'));
+                return dir;
+            }
+        }
+
+        public BmsStandIn(string type = "77", string path = null)
+        {
+            Path = path ?? "/tmp/ttyBMS-test-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string script = System.IO.Path.Combine(RepoRoot, "stubs", "bms", "bms_standin.py");
+            ProcessStartInfo info = new ProcessStartInfo("python3", string.Format("\"{0}\" \"{1}\" --type {2}", script, Path, type));
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            process = Process.Start(info);
+            process.StandardOutput.ReadLine();
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                if (!process.HasExited)
+                    process.Kill();
+                process.WaitForExit(2000);
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            if (File.Exists(Path) || Directory.Exists(Path))
+                File.Delete(Path);
+        }
+    }
+
+    /// <summary>
+    /// Runs MainForm on the test thread, in a fresh working folder, and reaches its private
+    /// controls and methods the way the designer and the handlers do.
+    /// </summary>
+    public sealed class FormDriver : IDisposable
+    {
+        private static readonly BindingFlags Flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+        private readonly string oldDirectory;
+        private readonly System.Windows.Forms.Timer boxCloser = new System.Windows.Forms.Timer();
+        public readonly List<string> Messages = new List<string>();
+        public MainForm Form { get; private set; }
+        public string Folder { get; private set; }
+
+        public FormDriver(string culture = "zh-CN")
+        {
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo(culture);
+            oldDirectory = Environment.CurrentDirectory;
+            Folder = Path.Combine(Path.GetTempPath(), "zenrivia-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Folder);
+            Environment.CurrentDirectory = Folder;
+            Form = new MainForm();
+            Form.Show();
+            boxCloser.Interval = 100;
+            boxCloser.Tick += (s, e) => CloseMessageBoxes();
+            boxCloser.Start();
+            Pump(200);
+        }
+
+        public T Get<T>(string name)
+        {
+            return (T)typeof(MainForm).GetField(name, Flags).GetValue(Form);
+        }
+
+        public void Set(string name, object value)
+        {
+            typeof(MainForm).GetField(name, Flags).SetValue(Form, value);
+        }
+
+        public object Call(string method, params object[] args)
+        {
+            try
+            {
+                return typeof(MainForm).GetMethod(method, Flags).Invoke(Form, args);
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
+        public string Text(string control)
+        {
+            return Get<Control>(control).Text;
+        }
+
+        public void SetText(string control, string text)
+        {
+            Get<Control>(control).Text = text;
+        }
+
+        public void Click(string button)
+        {
+            Get<Button>(button).PerformClick();
+            Pump(50);
+        }
+
+        public void Pump(int milliseconds)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < milliseconds)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        public bool WaitFor(Func<bool> condition, int milliseconds = 8000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < milliseconds)
+            {
+                Application.DoEvents();
+                if (condition())
+                    return true;
+                Thread.Sleep(10);
+            }
+            return condition();
+        }
+
+        /// <summary>
+        /// Opens the stand-in's port from the window and starts communication, then waits for the version.
+        /// </summary>
+        public void Connect(BmsStandIn bms)
+        {
+            SetText("tcBoxComName", bms.Path);
+            Click("tButtonOpenCom");
+            Assert.True(Get<SerialPortHelper.SerialPortUtil>("serialPort").IsOpen);
+            Click("txButtonStartCommunication");
+            Assert.True(WaitFor(() => Text("txTextBoxVersion") != ""), "no version from the stand-in");
+        }
+
+        private void CloseMessageBoxes()
+        {
+            foreach (Form form in Application.OpenForms)
+            {
+                if (form.GetType().Name.Contains("MessageBox"))
+                {
+                    FieldInfo field = form.GetType().GetField("msgbox_text", Flags);
+                    Messages.Add(field != null ? (string)field.GetValue(form) : form.Text);
+                    form.Close();
+                    return;
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            if (Get<bool>("StartCommunicationSign"))
+                Click("txButtonStartCommunication");
+            System.Threading.Tasks.Task task = Get<System.Threading.Tasks.Task>("WriteProtocolTaskMethodTask");
+            WaitFor(() => task == null || task.IsCompleted, 12000);
+            if (Get<SerialPortHelper.SerialPortUtil>("serialPort").IsOpen)
+                Click("tButtonOpenCom");
+            Pump(300);
+            boxCloser.Stop();
+            Form.Close();
+            Form.Dispose();
+            Environment.CurrentDirectory = oldDirectory;
+            try
+            {
+                Directory.Delete(Folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+}
