@@ -52,11 +52,11 @@ namespace DataGridViewEx.DataGridViewExs
             int total = 0;
             foreach (DataGridViewRow row in Rows)
             {
-                if (row.IsNewRow)
+                DataGridViewCheckBoxCellEx cell = row.Cells[columnIndex] as DataGridViewCheckBoxCellEx;
+                if (row.IsNewRow || cell == null)
                     continue;
                 total++;
-                DataGridViewCheckBoxCellEx cell = row.Cells[columnIndex] as DataGridViewCheckBoxCellEx;
-                if (cell != null && cell.Checked)
+                if (cell.Checked)
                     checkedCount++;
             }
 
@@ -76,6 +76,24 @@ namespace DataGridViewEx.DataGridViewExs
         {
             if (CellButtonClicked != null)
                 CellButtonClicked(this, e);
+        }
+
+        /// <summary>
+        /// 复选框列只由 DataGridViewCheckBoxCellEx 的点击切换, 不再进入编辑状态再切换一次
+        /// </summary>
+        protected override void OnColumnAdded(DataGridViewColumnEventArgs e)
+        {
+            if (e.Column is DataGridViewCheckBoxColumnEx)
+                e.Column.ReadOnly = true;
+            base.OnColumnAdded(e);
+        }
+
+        protected override void OnColumnHeaderMouseClick(DataGridViewCellMouseEventArgs e)
+        {
+            DataGridViewCheckBoxColumnHeaderCellEx header = Columns[e.ColumnIndex].HeaderCell as DataGridViewCheckBoxColumnHeaderCellEx;
+            if (header != null)
+                header.OnHeaderClick(e);
+            base.OnColumnHeaderMouseClick(e);
         }
 
         protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)

@@ -37,22 +37,21 @@ namespace DataGridViewEx.DataGridViewExs.ColumnEx
         }
 
         /// <summary>
-        /// 左键点击列头: 全选或全不选整列
+        /// 点击列头: 全选或全不选整列; 由表格的 OnColumnHeaderMouseClick 调用
         /// </summary>
-        protected override void OnMouseClick(DataGridViewCellMouseEventArgs e)
+        internal void OnHeaderClick(DataGridViewCellMouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Left && DataGridView != null)
+            if (e.Button != MouseButtons.Left || DataGridView == null)
+                return;
+
+            bool check = m_CheckedAllState != CheckState.Checked;
+            foreach (DataGridViewRow row in DataGridView.Rows)
             {
-                bool check = m_CheckedAllState != CheckState.Checked;
-                foreach (DataGridViewRow row in DataGridView.Rows)
-                {
-                    if (!row.IsNewRow)
-                        row.Cells[e.ColumnIndex].Value = check;
-                }
-                m_CheckedAllState = check ? CheckState.Checked : CheckState.Unchecked;
-                DataGridView.InvalidateColumn(e.ColumnIndex);
+                if (!row.IsNewRow && row.Cells[e.ColumnIndex] is DataGridViewCheckBoxCell)
+                    row.Cells[e.ColumnIndex].Value = check;
             }
-            base.OnMouseClick(e);
+            m_CheckedAllState = check ? CheckState.Checked : CheckState.Unchecked;
+            DataGridView.InvalidateColumn(e.ColumnIndex);
         }
 
         #region 数据成员

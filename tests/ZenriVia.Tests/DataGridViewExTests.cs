@@ -1,0 +1,121 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using DataGridViewEx.DataGridViewExs.ColumnEx;
+using DataGridViewEx.DataGridViewExs.EventArgsEx;
+using DataGridViewEx.DataGridViewExs.RowEx;
+using Xunit;
+using Grid = DataGridViewEx.DataGridViewExs.DataGridViewEx;
+
+namespace ZenriVia.Tests
+{
+    /// <summary>
+    /// The grid library, driven through the grid's own mouse handling as a click reaches it.
+    /// </summary>
+    public class DataGridViewExTests : IDisposable
+    {
+        private readonly Form form = new Form();
+        private readonly Grid grid = new Grid();
+
+        public DataGridViewExTests()
+        {
+            grid.Dock = DockStyle.Fill;
+            grid.AllowUserToAddRows = false;
+            grid.Columns.Add(new DataGridViewCheckBoxColumnEx { Name = "Select" });
+            grid.Columns.Add("Name", "Name");
+            grid.Columns.Add(new DataGridViewButtonColumnEx { Name = "Action", ButtonSize = new Size(40, 16) });
+            for (int i = 0; i < 3; i++)
+                grid.Rows.Add(false, "row" + i, null);
+            form.ClientSize = new Size(500, 300);
+            form.Controls.Add(grid);
+            form.Show();
+            Application.DoEvents();
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+        }
+
+        /// <summary>
+        /// A left click at the point x, y inside the cell (row -1 is the column header).
+        /// </summary>
+        private void MouseClick(int column, int row, int x, int y)
+        {
+            Rectangle cell = row < 0 ? grid.GetColumnDisplayRectangle(column, false) : grid.GetCellDisplayRectangle(column, row, false);
+            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, cell.X + x, (row < 0 ? 0 : cell.Y) + y, 0);
+            foreach (string name in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+                typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { e });
+            Application.DoEvents();
+        }
+
+        private DataGridViewCheckBoxColumnEx SelectColumn
+        {
+            get { return (DataGridViewCheckBoxColumnEx)grid.Columns[0]; }
+        }
+
+        [Fact]
+        public void HeaderChecksAndClearsEveryRow_CellClicksSetTheHeaderState()
+        {
+            MouseClick(0, -1, 5, 5);
+            Assert.True(SelectColumn.IsCheckedAll);
+            foreach (DataGridViewRow row in grid.Rows)
+                Assert.True(((DataGridViewCheckBoxCellEx)row.Cells[0]).Checked);
+
+            MouseClick(0, 1, 5, 5);
+            Assert.False(((DataGridViewCheckBoxCellEx)grid.Rows[1].Cells[0]).Checked);
+            Assert.Equal(CheckState.Indeterminate, SelectColumn.HeaderCellEx.CheckedAllState);
+
+            MouseClick(0, 1, 5, 5);
+            Assert.Equal(CheckState.Checked, SelectColumn.HeaderCellEx.CheckedAllState);
+
+            MouseClick(0, -1, 5, 5);
+            Assert.Equal(CheckState.Unchecked, SelectColumn.HeaderCellEx.CheckedAllState);
+            foreach (DataGridViewRow row in grid.Rows)
+                Assert.False(((DataGridViewCheckBoxCellEx)row.Cells[0]).Checked);
+        }
+
+        [Fact]
+        public void ButtonClickInsideTheButtonRaisesTheGridEvent_OutsideDoesNot()
+        {
+            DataGridViewButtonClickEventArgs raised = null;
+            grid.CellButtonClicked += (sender, e) => raised = e;
+            grid.Rows[2].Cells[2].Value = "payload";
+            Rectangle cell = grid.GetCellDisplayRectangle(2, 2, false);
+
+            MouseClick(2, 2, 1, 1);
+            Assert.Null(raised);
+
+            MouseClick(2, 2, cell.Width / 2, cell.Height / 2);
+            Assert.NotNull(raised);
+            Assert.Equal(2, raised.ColumnIndex);
+            Assert.Equal(2, raised.RowIndex);
+            Assert.Equal("payload", raised.Value);
+        }
+
+        [Fact]
+        public void SummaryRowStaysReadOnly()
+        {
+            DataGridSummaryRowEx summary = new DataGridSummaryRowEx();
+            for (int i = 0; i < grid.Columns.Count; i++)
+                summary.Cells.Add(new DataGridSummaryCellEx());
+            int index = grid.Rows.Add(summary);
+            grid.Rows[index].ReadOnly = false;
+            grid.Rows[index].Cells[1].ReadOnly = false;
+            Assert.True(grid.Rows[index].Cells[1].ReadOnly);
+        }
+
+        [Fact]
+        public void RegisteredFormatterRunsForItsColumnOnly()
+        {
+            grid.CellFormatter.RegisterFormatter("Name", (column, e) =>
+            {
+                e.Value = "[" + e.Value + "]";
+                e.FormattingApplied = true;
+            });
+            Assert.Equal("[row0]", grid.Rows[0].Cells[1].FormattedValue);
+            Assert.Equal(false, grid.Rows[0].Cells[0].FormattedValue);
+        }
+    }
+}
