@@ -130,7 +130,14 @@ namespace SerialPortHelper
                     {
                         byte[] data = frame.ToArray();
                         frame.Clear();
-                        DataReceived?.Invoke(this, new SerialPortDataReceivedEventArgs<byte[]>(data));
+                        try
+                        {
+                            DataReceived?.Invoke(this, new SerialPortDataReceivedEventArgs<byte[]>(data));
+                        }
+                        catch
+                        {
+                            // 处理程序出错只丢弃这一帧, 接收线程继续
+                        }
                     }
                 }
                 catch (Exception ex)

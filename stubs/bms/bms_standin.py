@@ -6,7 +6,9 @@ answers there as one BMS over Modbus RTU: function 0x03 reads and 0x10 writes on
 map, 0x14 reads of the event log, and the firmware-upgrade conversation that starts when 1 is
 written to 0x790C. What the tool writes it keeps and reads back.
 
-    bms_standin.py /tmp/ttyBMS [--address 1] [--type 77] [--events 25]
+    bms_standin.py /tmp/ttyBMS [--address 1] [--type 77] [--events 25] [--garble N]
+
+It prints each upgrade line it receives with its answer, and each frame it could not read.
 """
 import argparse
 import datetime
@@ -47,8 +49,9 @@ def srecord_ok(line):
 
 
 class Bms:
-    def __init__(self, address, vtype, events):
+    def __init__(self, address, vtype, events, garble=0):
         self.address = address
+        self.garble = garble
         self.regs = {}
         self.upgrading = False
         self.upgrade_lines = []
@@ -71,7 +74,7 @@ class Bms:
             self.regs[0x3000 + i] = 80 + i
             self.regs[0x4000 + i] = 72 + i
         for a in range(0x7000, 0x7A00):
-            self.regs[a] = 0
+            self.regs[a] = 100 + (a & 0xFF)
         for a in range(0x7200, 0x73A4):
             self.regs[a] = (a - 0x7200) % 100
         now = datetime.datetime.now()
@@ -87,13 +90,16 @@ class Bms:
         """Answers one received frame; returns the bytes to send, or a list of (delay, bytes)."""
         if self.upgrading:
             line = frame.decode("ascii", "replace").strip()
-            if not srecord_ok(line):
-                return b"E\r\n"
             self.upgrade_lines.append(line)
+            ok = srecord_ok(line) and len(self.upgrade_lines) != self.garble
+            print("upgrade %s %s" % (line, "*" if ok else "E"), flush=True)
+            if not ok:
+                return b"E\r\n"
             if line.startswith("S9"):
                 self.upgrading = False
             return b"*\r\n"
         if len(frame) < 4 or crc16(frame[:-2]) != frame[-2] | (frame[-1] << 8):
+            print("noise %s" % frame.decode("ascii", "replace"), flush=True)
             return None
         if frame[0] != self.address:
             return None
@@ -117,6 +123,7 @@ class Bms:
                 self.regs[0x790C] = 0
                 self.upgrading = True
                 self.upgrade_lines = []
+                print("upgrade mode", flush=True)
                 return [(0, reply), (0.3, b"u\r\n")]
             return reply
         if code == 0x14 and len(frame) == 12:
@@ -138,9 +145,10 @@ def main():
     ap.add_argument("--address", type=int, default=1)
     ap.add_argument("--type", type=int, default=77)
     ap.add_argument("--events", type=int, default=25)
+    ap.add_argument("--garble", type=int, default=0, help="answer E once to the Nth upgrade line, as line noise would")
     args = ap.parse_args()
 
-    bms = Bms(args.address, args.type, args.events)
+    bms = Bms(args.address, args.type, args.events, args.garble)
     master, slave = os.openpty()
     tty.setraw(slave)
     name = os.ttyname(slave)

@@ -31,15 +31,31 @@ namespace ZenriVia.Tests
             }
         }
 
-        public BmsStandIn(string type = "77", string path = null)
+        public readonly List<string> Output = new List<string>();
+
+        public BmsStandIn(string type = "77", string path = null, string options = "")
         {
             Path = path ?? "/tmp/ttyBMS-test-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             string script = System.IO.Path.Combine(RepoRoot, "stubs", "bms", "bms_standin.py");
-            ProcessStartInfo info = new ProcessStartInfo("python3", string.Format("\"{0}\" \"{1}\" --type {2}", script, Path, type));
+            ProcessStartInfo info = new ProcessStartInfo("python3", string.Format("\"{0}\" \"{1}\" --type {2} {3}", script, Path, type, options));
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
             process = Process.Start(info);
-            process.StandardOutput.ReadLine();
+            ManualResetEvent started = new ManualResetEvent(false);
+            process.OutputDataReceived += (sender, e) =>
+            {
+                if (e.Data != null)
+                    lock (Output) Output.Add(e.Data);
+                started.Set();
+            };
+            process.BeginOutputReadLine();
+            started.WaitOne(5000);
+        }
+
+        public bool Said(string line)
+        {
+            lock (Output)
+                return Output.Contains(line);
         }
 
         public void Dispose()
@@ -71,13 +87,15 @@ namespace ZenriVia.Tests
         public MainForm Form { get; private set; }
         public string Folder { get; private set; }
 
-        public FormDriver(string culture = "zh-CN")
+        public FormDriver(string culture = "zh-CN", Action<string> prepare = null)
         {
             Thread.CurrentThread.CurrentUICulture = new CultureInfo(culture);
             oldDirectory = Environment.CurrentDirectory;
             Folder = Path.Combine(Path.GetTempPath(), "zenrivia-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             Environment.CurrentDirectory = Folder;
+            if (prepare != null)
+                prepare(Folder);
             Form = new MainForm();
             Form.Show();
             boxCloser.Interval = 100;
@@ -118,8 +136,22 @@ namespace ZenriVia.Tests
             Get<Control>(control).Text = text;
         }
 
+        /// <summary>
+        /// Brings the tab page that holds the control to the front, as a user would before using it.
+        /// </summary>
+        public void ShowTabOf(Control control)
+        {
+            for (Control c = control; c != null; c = c.Parent)
+            {
+                if (c is TabPage)
+                    ((TabControl)c.Parent).SelectedTab = (TabPage)c;
+            }
+            Pump(20);
+        }
+
         public void Click(string button)
         {
+            ShowTabOf(Get<Button>(button));
             Get<Button>(button).PerformClick();
             Pump(50);
         }
@@ -159,8 +191,33 @@ namespace ZenriVia.Tests
             Assert.True(WaitFor(() => Text("txTextBoxVersion") != ""), "no version from the stand-in");
         }
 
+        private FileDialog pendingDialog;
+        private string pendingPath;
+
+        /// <summary>
+        /// The next time the named file dialog shows, it is answered with path through its own open/save button.
+        /// </summary>
+        public void AnswerDialog(string dialog, string path)
+        {
+            pendingDialog = Get<FileDialog>(dialog);
+            pendingDialog.InitialDirectory = Path.GetDirectoryName(path);
+            pendingPath = path;
+        }
+
         private void CloseMessageBoxes()
         {
+            if (pendingDialog != null)
+            {
+                Form dialogForm = (Form)typeof(CommonDialog).GetField("form", Flags).GetValue(pendingDialog);
+                if (dialogForm != null && dialogForm.Visible)
+                {
+                    FileDialog dialog = pendingDialog;
+                    pendingDialog = null;
+                    ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Flags).GetValue(dialog)).Text = pendingPath;
+                    Form.BeginInvoke(new Action(() => typeof(FileDialog).GetMethod("OnClickOpenSaveButton", Flags).Invoke(dialog, new object[] { null, EventArgs.Empty })));
+                    return;
+                }
+            }
             foreach (Form form in Application.OpenForms)
             {
                 if (form.GetType().Name.Contains("MessageBox"))
