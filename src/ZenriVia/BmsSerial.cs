@@ -54,26 +54,14 @@ namespace ZenriVia
         //读寄存器请求
         public static byte[] Packet(byte address, byte code, uint regAddress, uint regNumber)
         {
-            byte[] data = new byte[8];
-            data[0] = address;
-            data[1] = code;
-            data[2] = (byte)(regAddress >> 8);
-            data[3] = (byte)(regAddress & 0xFF);
-            data[4] = (byte)(regNumber >> 8);
-            data[5] = (byte)(regNumber & 0xFF);
+            byte[] data = Header(8, address, code, regAddress, regNumber);
             return AppendCRC(data, 6);
         }
 
         //写多个寄存器请求
         public static byte[] PacketWrite(byte address, byte code, uint regAddress, uint regNumber, byte byteLength, byte[] bytes)
         {
-            byte[] data = new byte[9 + byteLength];
-            data[0] = address;
-            data[1] = code;
-            data[2] = (byte)(regAddress >> 8);
-            data[3] = (byte)(regAddress & 0xFF);
-            data[4] = (byte)(regNumber >> 8);
-            data[5] = (byte)(regNumber & 0xFF);
+            byte[] data = Header(9 + byteLength, address, code, regAddress, regNumber);
             data[6] = byteLength;
             System.Array.Copy(bytes, 0, data, 7, byteLength);
             return AppendCRC(data, 7 + byteLength);
@@ -110,6 +98,19 @@ namespace ZenriVia
                 response.Data[i] = (ushort)((frame[3 + 2 * i] << 8) | frame[4 + 2 * i]);
             }
             return response;
+        }
+
+        //地址, 功能码, 寄存器地址和数量, 高字节在前
+        private static byte[] Header(int length, byte address, byte code, uint regAddress, uint regNumber)
+        {
+            byte[] data = new byte[length];
+            data[0] = address;
+            data[1] = code;
+            data[2] = (byte)(regAddress >> 8);
+            data[3] = (byte)(regAddress & 0xFF);
+            data[4] = (byte)(regNumber >> 8);
+            data[5] = (byte)(regNumber & 0xFF);
+            return data;
         }
 
         private static byte[] AppendCRC(byte[] data, int length)

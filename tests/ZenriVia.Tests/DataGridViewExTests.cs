@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using DataGridViewEx.DataGridViewExs.ColumnEx;
@@ -116,6 +117,52 @@ namespace ZenriVia.Tests
             });
             Assert.Equal("[row0]", grid.Rows[0].Cells[1].FormattedValue);
             Assert.Equal(false, grid.Rows[0].Cells[0].FormattedValue);
+        }
+    }
+}
+
+namespace ZenriVia.Tests
+{
+    /// <summary>
+    /// The design-time flag-row editor, found the way the designer finds it: through the grid's property.
+    /// </summary>
+    public class FlagRowEditorTests : System.ComponentModel.ITypeDescriptorContext, System.Windows.Forms.Design.IWindowsFormsEditorService
+    {
+        private readonly System.ComponentModel.Container container = new System.ComponentModel.Container();
+        private readonly Grid grid = new Grid();
+        private string pick;
+        private System.Collections.Generic.List<string> offered;
+
+        public System.ComponentModel.IContainer Container { get { return container; } }
+        public object Instance { get { return grid; } }
+        public System.ComponentModel.PropertyDescriptor PropertyDescriptor { get { return null; } }
+        public bool OnComponentChanging() { return true; }
+        public void OnComponentChanged() { }
+        public object GetService(Type serviceType) { return serviceType == typeof(System.Windows.Forms.Design.IWindowsFormsEditorService) ? this : null; }
+        public void CloseDropDown() { }
+        public System.Windows.Forms.DialogResult ShowDialog(Form dialog) { return System.Windows.Forms.DialogResult.None; }
+
+        public void DropDownControl(Control control)
+        {
+            ListBox list = (ListBox)control;
+            offered = list.Items.Cast<string>().ToList();
+            list.SelectedItem = pick;
+        }
+
+        [Fact]
+        public void EditorOffersTheCheckBoxColumnsOfTheContainer()
+        {
+            container.Add(new DataGridViewTextBoxColumn(), "Name");
+            container.Add(new DataGridViewCheckBoxColumnEx { Name = "Select" }, "Select");
+            container.Add(new DataGridViewCheckBoxColumnEx { Name = "Done" }, "Done");
+            System.Drawing.Design.UITypeEditor editor = (System.Drawing.Design.UITypeEditor)System.ComponentModel.TypeDescriptor
+                .GetProperties(grid)["FlagRowColumnName"].GetEditor(typeof(System.Drawing.Design.UITypeEditor));
+
+            pick = "Done";
+            Assert.Equal("Done", editor.EditValue(this, this, "Select"));
+            Assert.Equal(new[] { "(None)", "Select", "Done" }, offered);
+            pick = "(None)";
+            Assert.Equal("", editor.EditValue(this, this, "Done"));
         }
     }
 }
