@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.IO.Ports;
 using System.Text;
 using System.Threading;
@@ -119,35 +120,48 @@ namespace SerialPortHelper
                 try
                 {
                     int n = port.Read(buffer, 0, buffer.Length);
+                    if (n == 0)
+                    {
+                        // Read 只在设备断开(挂断)时返回 0
+                        OnReadFailed(port, new IOException(port.PortName + " hung up"));
+                        return;
+                    }
                     for (int i = 0; i < n; i++)
                     {
                         frame.Add(buffer[i]);
                     }
+                    continue;
                 }
                 catch (TimeoutException)
                 {
-                    if (frame.Count > 0 && comPort == port)
-                    {
-                        byte[] data = frame.ToArray();
-                        frame.Clear();
-                        try
-                        {
-                            DataReceived?.Invoke(this, new SerialPortDataReceivedEventArgs<byte[]>(data));
-                        }
-                        catch
-                        {
-                            // 处理程序出错只丢弃这一帧, 接收线程继续
-                        }
-                    }
+                    // 帧间隔到: 下面交出一帧
                 }
                 catch (Exception ex)
                 {
-                    if (comPort == port)
-                    {
-                        ExceptionOccurred?.Invoke(this, new SerialPortExceptionOccurredEventArgs(ex));
-                    }
+                    OnReadFailed(port, ex);
                     return;
                 }
+                if (frame.Count > 0 && comPort == port)
+                {
+                    byte[] data = frame.ToArray();
+                    frame.Clear();
+                    try
+                    {
+                        DataReceived?.Invoke(this, new SerialPortDataReceivedEventArgs<byte[]>(data));
+                    }
+                    catch
+                    {
+                        // 处理程序出错只丢弃这一帧, 接收线程继续
+                    }
+                }
+            }
+        }
+
+        private void OnReadFailed(SerialPort port, Exception ex)
+        {
+            if (comPort == port)
+            {
+                ExceptionOccurred?.Invoke(this, new SerialPortExceptionOccurredEventArgs(ex));
             }
         }
     }

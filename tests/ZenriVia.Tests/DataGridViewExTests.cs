@@ -136,13 +136,13 @@ namespace ZenriVia.Tests
         public System.ComponentModel.IContainer Container { get { return container; } }
         public object Instance { get { return grid; } }
         public System.ComponentModel.PropertyDescriptor PropertyDescriptor { get { return null; } }
-        public bool OnComponentChanging() { return true; }
-        public void OnComponentChanged() { }
+        bool System.ComponentModel.ITypeDescriptorContext.OnComponentChanging() { return true; }
+        void System.ComponentModel.ITypeDescriptorContext.OnComponentChanged() { }
         public object GetService(Type serviceType) { return serviceType == typeof(System.Windows.Forms.Design.IWindowsFormsEditorService) ? this : null; }
-        public void CloseDropDown() { }
-        public System.Windows.Forms.DialogResult ShowDialog(Form dialog) { return System.Windows.Forms.DialogResult.None; }
+        void System.Windows.Forms.Design.IWindowsFormsEditorService.CloseDropDown() { }
+        System.Windows.Forms.DialogResult System.Windows.Forms.Design.IWindowsFormsEditorService.ShowDialog(Form dialog) { return System.Windows.Forms.DialogResult.None; }
 
-        public void DropDownControl(Control control)
+        void System.Windows.Forms.Design.IWindowsFormsEditorService.DropDownControl(Control control)
         {
             ListBox list = (ListBox)control;
             offered = list.Items.Cast<string>().ToList();

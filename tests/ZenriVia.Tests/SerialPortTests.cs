@@ -113,6 +113,19 @@ namespace ZenriVia.Tests
         }
 
         [Fact]
+        public void DeviceGoneWhileOpenRaisesExceptionOccurred()
+        {
+            ManualResetEvent failed = new ManualResetEvent(false);
+            BmsStandIn bms = new BmsStandIn();
+            SerialPortUtil device = new SerialPortUtil(bms.Path, SerialPortBaudRates.BaudRate_9600, Parity.None, SerialPortDatabits.EightBits, StopBits.One);
+            device.ExceptionOccurred += (sender, e) => failed.Set();
+            device.OpenPort();
+            bms.Dispose();
+            Assert.True(failed.WaitOne(3000));
+            device.ClosePort();
+        }
+
+        [Fact]
         public void OpeningAMissingPortThrowsAndStaysClosed()
         {
             SerialPortUtil missing = new SerialPortUtil("/dev/ttyNoSuchPort", SerialPortBaudRates.BaudRate_9600, Parity.None, SerialPortDatabits.EightBits, StopBits.One);
