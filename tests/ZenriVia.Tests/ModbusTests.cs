@@ -8,7 +8,7 @@ namespace ZenriVia.Tests
     {
         private static string Hex(byte[] data)
         {
-            return BitConverter.ToString(data).Replace("-", " ");
+            return SerialPortHelper.SerialPortUtil.ByteToHex(data);
         }
 
         [Fact]

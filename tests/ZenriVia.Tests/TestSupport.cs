@@ -82,7 +82,7 @@ namespace ZenriVia.Tests
     {
         private static readonly BindingFlags Flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
         private readonly string oldDirectory;
-        private readonly System.Windows.Forms.Timer boxCloser = new System.Windows.Forms.Timer();
+        private readonly System.Windows.Forms.Timer windowAnswerer = new System.Windows.Forms.Timer();
         public readonly List<string> Messages = new List<string>();
         public MainForm Form { get; private set; }
         public string Folder { get; private set; }
@@ -98,9 +98,9 @@ namespace ZenriVia.Tests
                 prepare(Folder);
             Form = new MainForm();
             Form.Show();
-            boxCloser.Interval = 100;
-            boxCloser.Tick += (s, e) => CloseMessageBoxes();
-            boxCloser.Start();
+            windowAnswerer.Interval = 100;
+            windowAnswerer.Tick += (s, e) => AnswerOpenWindows();
+            windowAnswerer.Start();
             Pump(200);
         }
 
@@ -204,7 +204,7 @@ namespace ZenriVia.Tests
             pendingPath = path;
         }
 
-        private void CloseMessageBoxes()
+        private void AnswerOpenWindows()
         {
             if (pendingDialog != null)
             {
@@ -239,7 +239,7 @@ namespace ZenriVia.Tests
             if (Get<SerialPortHelper.SerialPortUtil>("serialPort").IsOpen)
                 Click("tButtonOpenCom");
             Pump(300);
-            boxCloser.Stop();
+            windowAnswerer.Stop();
             Form.Close();
             Form.Dispose();
             Environment.CurrentDirectory = oldDirectory;
