@@ -96,15 +96,23 @@ namespace ZenriVia.Tests
         }
 
         [Fact]
-        public void SummaryRowStaysReadOnly()
+        public void SummaryRowDoesNotEdit_OrdinaryCellStillEdits()
         {
             DataGridSummaryRowEx summary = new DataGridSummaryRowEx();
             for (int i = 0; i < grid.Columns.Count; i++)
                 summary.Cells.Add(new DataGridSummaryCellEx());
             int index = grid.Rows.Add(summary);
-            grid.Rows[index].ReadOnly = false;
-            grid.Rows[index].Cells[1].ReadOnly = false;
-            Assert.True(grid.Rows[index].Cells[1].ReadOnly);
+            grid.Rows[index].Cells[1].Value = "16.130";
+
+            grid.CurrentCell = grid.Rows[index].Cells[1];
+            grid.BeginEdit(true);
+            Assert.False(grid.IsCurrentCellInEditMode);
+            Assert.Equal("16.130", grid.Rows[index].Cells[1].Value);
+
+            grid.CurrentCell = grid.Rows[0].Cells[1];
+            Assert.True(grid.BeginEdit(true));
+            Assert.True(grid.IsCurrentCellInEditMode);
+            grid.CancelEdit();
         }
 
         [Fact]

@@ -96,6 +96,16 @@ namespace DataGridViewEx.DataGridViewExs
             base.OnColumnHeaderMouseClick(e);
         }
 
+        /// <summary>
+        /// ReadOnly 为 true 的单元格 (如合计行) 不进入编辑状态
+        /// </summary>
+        protected override void OnCellBeginEdit(DataGridViewCellCancelEventArgs e)
+        {
+            if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && Rows[e.RowIndex].Cells[e.ColumnIndex].ReadOnly)
+                e.Cancel = true;
+            base.OnCellBeginEdit(e);
+        }
+
         protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
         {
             if (e.ColumnIndex >= 0)
