@@ -101,12 +101,12 @@ namespace ZenriVia
         public ModbusRequestWrite RequestWrite = new ModbusRequestWrite();
 
         /// <summary>
-        /// Only the read request gets the address here. SetAddress updates both the read and the
-        /// write request.
+        /// The read and the write request both get the address here, as in SetAddress.
         /// </summary>
         public BMSProtocol(byte addr = 1)
         {
             Request.Address = addr;
+            RequestWrite.Address = addr;
         }
         //Set address 设置地址
         public void SetAddress(byte addr)

@@ -312,7 +312,7 @@ namespace ZenriVia
             // whose offset from the range start leaves remainder 2 when divided by three skips a
             // branch and falls through to the next test. In this branch a raw 75 shows as 25.
             if ((28691 <= g_staradrress && g_staradrress <= 28761 && (g_staradrress - 28691) % 3 != 2) || (28808 <= g_staradrress && g_staradrress <= 28833 && (g_staradrress - 28808) % 3 != 2) ||
-                (28868 <= g_staradrress && g_staradrress <= 28872 && (g_staradrress - 28868) % 3 != 2) || g_staradrress == 31112 || (28883 <= g_staradrress && g_staradrress <= 28890 && (g_staradrress - 28890) % 3 != 2))
+                (28868 <= g_staradrress && g_staradrress <= 28872 && (g_staradrress - 28868) % 3 != 2) || g_staradrress == 31112 || (28883 <= g_staradrress && g_staradrress <= 28890 && (g_staradrress - 28883) % 3 != 2))
             {
                 int temp = data[0] - 50;
                 txTextBox2.Text = temp.ToString();
@@ -545,7 +545,7 @@ namespace ZenriVia
             // Frames starting with 'E' are rejected upgrade frames. The chunk is sent again and
             // the timeout counters restart. These checks run before the Modbus length check
             // because upgrade frames do not follow that layout.
-            if (e.Data[0] == 'E' || e.Data[1] == 'E') //上一帧数据接收错误，再次发送
+            if (e.Data[0] == 'E' || (e.Data.Length > 1 && e.Data[1] == 'E')) //上一帧数据接收错误，再次发送
             {
                 timer2flag = 0;      //收到错误帧 计数器清零
                 timeout = 0;
@@ -557,7 +557,7 @@ namespace ZenriVia
             // The 'u' request is only answered while txButton11 is disabled. A request arriving
             // after data transfer began (step 2) calls m_update_error; either way the step returns
             // to 1.
-            if ((e.Data[0] == 'u' || e.Data[1] == 'u' || e.Data[2] == 'u') && this.txButton11.Enabled == false)  //下位机检测上位机软件在升级中
+            if ((e.Data[0] == 'u' || (e.Data.Length > 1 && e.Data[1] == 'u') || (e.Data.Length > 2 && e.Data[2] == 'u')) && this.txButton11.Enabled == false)  //下位机检测上位机软件在升级中
             {
 
                 Recive_Upgrade_Command();
@@ -571,7 +571,7 @@ namespace ZenriVia
                 return;
             }
             //升级数据进行判断
-            if (e.Data[0] == '*' || e.Data[1] == '*' || e.Data[2] == '*')
+            if (e.Data[0] == '*' || (e.Data.Length > 1 && e.Data[1] == '*') || (e.Data.Length > 2 && e.Data[2] == '*'))
             {
                 timer2flag = 0;     //收到正确帧 计数器清零
                 timeout = 0;
@@ -585,8 +585,9 @@ namespace ZenriVia
             }
             // Byte 2 is the Modbus byte count. A full frame is that count plus address, function,
             // count and two CRC bytes. For example, two registers give 4 data bytes, a 9-byte
-            // frame and e.Data[2] == 4. Any other length is logged and dropped.
-            if (e.Data.Length - 5 != e.Data[2])
+            // frame and e.Data[2] == 4. Any other length, or a chunk too short to hold the count,
+            // is logged and dropped.
+            if (e.Data.Length < 3 || e.Data.Length - 5 != e.Data[2])
             {
                 this.txTextBoxLog.AppendText(tranlate_str("数据接收出错！"));
 
@@ -688,7 +689,8 @@ namespace ZenriVia
                             // display therefore comes on the third following 0x200 reply.
                             if (fault_upgtade_count == 3)   //实时故障三帧一读
                             {
-                                BmsRealtimeFaultShow(response.Data);
+                                // The grid is rebuilt on the UI thread, like the other grids.
+                                this.Invoke(new MethodInvoker(() => BmsRealtimeFaultShow(response.Data)));
                                 autoResetEvent.Set();
                                 fault_upgtade_count = 0;
                             }
@@ -774,7 +776,11 @@ namespace ZenriVia
                     WriteProtocolTaskMethodCTS.Cancel();
                 StartCommunicationSign = false;
                 this.txTextBoxAddress.Enabled = true;
+                this.txTextBox11.Enabled = true;
+                this.txTextBox12.Enabled = true;
                 this.txButtonStartCommunication.Text = tranlate_str("启动通信");
+                this.radioButton1.Enabled = true;
+                this.radioButton2.Enabled = true;
                 toolStripStatusLabelport.Text = tranlate_str("串口未打开：");
                 SerialPortIsOpen = false;
             }
@@ -832,9 +838,9 @@ namespace ZenriVia
 
                         SerialPortIsOpen = true;
                     }
-                    catch
+                    catch (Exception ex)
                     {
-
+                        MessageBox.Show(ex.Message);
                     }
             }
             

@@ -60,9 +60,10 @@ namespace ZenriVia
                         SerialportSendPrintLog(RequestedMessage);
                         autoResetEvent.Reset();
                         // One-shot commands wait up to 500 ms for a reply. They then drop back to
-                        // flag 0, so polling resumes whether or not the reply came.
+                        // flag 0, so polling resumes whether or not the reply came, unless another
+                        // command was queued meanwhile.
                         autoResetEvent.WaitOne(500);
-                        g_sendfalg = 0;
+                        if (g_sendfalg == 1) g_sendfalg = 0;
                     }
                     else if (g_sendfalg == 8)
                     {
@@ -82,7 +83,7 @@ namespace ZenriVia
                         SerialportSendPrintLog(RequestedMessage);
                         autoResetEvent.Reset();
                         autoResetEvent.WaitOne(500);
-                        g_sendfalg = 0;
+                        if (g_sendfalg == 2) g_sendfalg = 0;
                     }
                     else if (g_sendfalg == 3)
                     {
@@ -95,7 +96,7 @@ namespace ZenriVia
                         SerialportSendPrintLog(RequestedMessage);
                         autoResetEvent.Reset();
                         autoResetEvent.WaitOne(500);
-                        g_sendfalg = 0;
+                        if (g_sendfalg == 3) g_sendfalg = 0;
                     }
                     else if (g_sendfalg == 4)
                     {
@@ -108,7 +109,7 @@ namespace ZenriVia
                         SerialportSendPrintLog(RequestedMessage);
                         autoResetEvent.Reset();
                         autoResetEvent.WaitOne(500);
-                        g_sendfalg = 0;
+                        if (g_sendfalg == 4) g_sendfalg = 0;
                     }
                     else if (g_sendfalg == 5)
                     {
@@ -121,7 +122,7 @@ namespace ZenriVia
                         SerialportSendPrintLog(RequestedMessage);
                         autoResetEvent.Reset();
                         autoResetEvent.WaitOne(500);
-                        g_sendfalg = 0;
+                        if (g_sendfalg == 5) g_sendfalg = 0;
                     }
                     else if (g_sendfalg == 6)
                     {
@@ -470,7 +471,7 @@ namespace ZenriVia
                     || (g_staradrress >= 0x7088 && g_staradrress <= 0x70A1 && (g_staradrress - 0x7088) % 3 != 2)
                     || (g_staradrress >= 0x70C4 && g_staradrress <= 0x70C8 && (g_staradrress - 0x70C4) % 3 != 2)
                     || (g_staradrress == 0x7988)
-                    || (g_staradrress >= 0x70D3 && g_staradrress <= 0x70DA && (g_staradrress - 0x70DA) % 3 != 2))
+                    || (g_staradrress >= 0x70D3 && g_staradrress <= 0x70DA && (g_staradrress - 0x70D3) % 3 != 2))
                 {
                     // Sent as value + 50, so -50..205 maps to 0..255; e.g. -20 is sent as 30. In
                     // each listed block, every third address (offset % 3 == 2) is left out and
@@ -596,6 +597,7 @@ namespace ZenriVia
         private void txButton8_Click(object sender, EventArgs e)
         {
             string file = this.txTextBox3.Text;
+            if (file == "") { MessageBox.Show(tranlate_str("文件不存在")); return; }
             string str = System.IO.File.ReadAllText(file);
             // An empty file is reported but not rejected. Split then yields one empty token, which
             // fails the "SOC" check and returns.
@@ -661,10 +663,20 @@ namespace ZenriVia
             LogFilePath = saveFileDialog1.FileName;
             string row = tranlate_str("故障时间") + "," + tranlate_str("故障名称") + "," + tranlate_str("故障等级") + "," + tranlate_str("从机编号") +","+ tranlate_str("设备编号") +","+ tranlate_str("单体编号") +","+ tranlate_str("故障值");
             // Opened with append set, so picking an existing file adds the header after its
-            // content. It is written as GB2312, like the rows in FileLogRecive.
-            using (StreamWriter writetext = new StreamWriter(LogFilePath, true, Encoding.GetEncoding("gb2312")))
+            // content. It is written as GB2312, like the rows in FileLogRecive. A file that cannot
+            // be written, e.g. one held open elsewhere, is reported and no export starts.
+            try
             {
-                writetext.WriteLine(row);
+                using (StreamWriter writetext = new StreamWriter(LogFilePath, true, Encoding.GetEncoding("gb2312")))
+                {
+                    writetext.WriteLine(row);
+                }
+            }
+            catch (Exception ex)
+            {
+                label44.Text = ex.Message;
+                MessageBox.Show(ex.Message);
+                return;
             }
             // The bar counts records, the same unit as logfilecount.
             this.progressBar1.Maximum = LogFileCount;
@@ -702,8 +714,8 @@ namespace ZenriVia
                     return;
                 }
                 this.progressBar1.Value = logfilecount;//显示进度条
-                // An exception while decoding a record is ignored, and the loop moves on to the
-                // next record.
+                // An exception while decoding or writing a record ends the export, and its message
+                // is shown in place of the completion text.
                 try
                 {
                     // A year byte of 0xFF marks the end of the stored log. A row of dashes is
@@ -785,7 +797,7 @@ namespace ZenriVia
                     string vlaueSlave = value.ToString();
                     string devCode,faultBnuber;
                     // Code 0x11 reads byte 13 as a device type (names for 0..27). Code 0x20 reads
-                    // it as a system event (names for 1..11, 0xFE for abnormal run) and blanks the
+                    // it as a system event (names for 1..10, 0xFE for abnormal run) and blanks the
                     // level. Any other code reads byte 13 as the slave number.
                     if (data[11 + 12 * i] == 0x11)
                     {
@@ -801,7 +813,7 @@ namespace ZenriVia
                         {
                             devCode = tranlate_str("进入异常运行");
                         }
-                        else if ((data[13 + 12 * i] > 11) || data[13 + 12 * i] <= 0)
+                        else if ((data[13 + 12 * i] > 10) || data[13 + 12 * i] <= 0)
                             devCode = data[13 + 12 * i].ToString();
                         else
                             devCode = protocol.SysternEvent[data[13 + 12 * i]];
@@ -824,8 +836,16 @@ namespace ZenriVia
                         writetext.WriteLine(row);
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    logfilecount = 0;
+                    g_sendfalg = 0;
+                    logsendcount = 0;
+                    g_recive_flag = 0;
+                    label44.Text = ex.Message;
+                    progressBar1.Value = 0;
+                    MessageBox.Show(ex.Message);
+                    return;
                 }
             }
         }
@@ -892,10 +912,10 @@ namespace ZenriVia
             string file = this.txTextBox13.Text;
             
             if (file == "") { MessageBox.Show(tranlate_str("文件不存在")); return; }
-            // The project tag is the segment after the first dot in the full path; e.g.
+            // The project tag is the segment after the first dot in the file name; e.g.
             // "fw.77.S19" gives "77". It must equal vesiontype unless vesiontype is a single
             // space.
-            string[] strTemp = file.Split(new char[] { '.'});
+            string[] strTemp = Path.GetFileName(file).Split(new char[] { '.'});
             if (strTemp[1] != vesiontype&& vesiontype!=" ")
             {
                 MessageBox.Show(tranlate_str("文件项目不对，请确认升级文件！")); return;
@@ -918,7 +938,9 @@ namespace ZenriVia
             label45.Text = tranlate_str("准备升级");
             g_upgrate_reset_flag = 0;
             // The reader stays open across calls. SendUpgrateDate reads one line per call, and the
-            // reader is closed after the S9 record or when resends run out.
+            // reader is closed after the S9 record, when resends run out, or here when an upgrade
+            // that ended another way left it open.
+            if (reader != null) reader.Close();
             reader = new StreamReader(file, System.Text.Encoding.GetEncoding("gb2312"));
             m_update_step = 0;//升级标志
         }
@@ -1024,7 +1046,8 @@ namespace ZenriVia
                         }
                         autoResetEvent.Reset();
                         autoResetEvent.WaitOne(10);
-                        progressBar2.Value = progressBar2.Value + 1;
+                        // The maximum is only an estimate, so the bar stops there on short lines.
+                        progressBar2.Value = Math.Min(progressBar2.Value + 1, progressBar2.Maximum);
                         // Arms the timer3 watchdog until the flag is cleared again.
                         timer2flag = 1;
                         // The S9 record ends the transfer: the reader is closed and the loop waits

@@ -25,7 +25,7 @@ namespace ZenriVia
         void HisCSVFileWriter(List<string> data)
         {
             string csvPath;
-            if (txTextBoxVersion.Text != null)
+            if (!string.IsNullOrEmpty(txTextBoxVersion.Text))
             {
                 // The date in the name starts a new file each day, so the header is written once
                 // per day and file.
@@ -98,16 +98,24 @@ namespace ZenriVia
                         wr = new CsvFileWriter(sw);
                         wr.WriteRow(topRowData);
                     }
+                    // A header queued by an earlier failed create is already in the file now.
+                    this.cache.RemoveAll(row => row.SequenceEqual(topRowData));
                 }
                 catch (Exception e)
                 {
-                    MessageBox.Show(this.tranlate_str("历史数据文件夹（Data/BmsInfo）下数据文件被外部程序占用，请关闭该程序!") + "\r\n" +
-                        this.tranlate_str("注意：") + "\r\n" +
-                        this.tranlate_str("1.CSV文件可以用Notepad++同步打开，不影响程序；")+ "\r\n" +
-                        this.tranlate_str("2.使用excel工具会导致文件锁定不能写入,请复制再打开。"));
-                    // The header is queued so it is written before any data once the file can be
-                    // opened again.
-                    this.cache.Add(topRowData);
+                    // Shown and queued once per failure streak; showMsg is cleared by the next
+                    // successful write.
+                    if (this.showMsg == false)
+                    {
+                        MessageBox.Show(this.tranlate_str("历史数据文件夹（Data/BmsInfo）下数据文件被外部程序占用，请关闭该程序!") + "\r\n" +
+                            this.tranlate_str("注意：") + "\r\n" +
+                            this.tranlate_str("1.CSV文件可以用Notepad++同步打开，不影响程序；")+ "\r\n" +
+                            this.tranlate_str("2.使用excel工具会导致文件锁定不能写入,请复制再打开。"));
+                        // The header is queued so it is written before any data once the file can be
+                        // opened again.
+                        this.cache.Add(topRowData);
+                        this.showMsg = true;
+                    }
                 }
             }
             try
@@ -180,14 +188,19 @@ namespace ZenriVia
                         wr = new CsvFileWriter(sw);
                         wr.WriteRow(topRowData);
                     }
+                    this.cache1.RemoveAll(row => row.SequenceEqual(topRowData));
                 }
                 catch (Exception e)
                 {
-                    MessageBox.Show(this.tranlate_str("历史数据文件夹（Data/BmsInfo）下数据文件被外部程序占用，请关闭该程序!") + "\r\n" +
-                        this.tranlate_str("注意：") + "\r\n" +
-                        this.tranlate_str("1.CSV文件可以用Notepad++同步打开，不影响程序；")+ "\r\n" +
-                        this.tranlate_str("2.使用excel工具会导致文件锁定不能写入,请复制再打开。"));
-                    this.cache1.Add(topRowData);
+                    if (this.showMsg1 == false)
+                    {
+                        MessageBox.Show(this.tranlate_str("历史数据文件夹（Data/BmsInfo）下数据文件被外部程序占用，请关闭该程序!") + "\r\n" +
+                            this.tranlate_str("注意：") + "\r\n" +
+                            this.tranlate_str("1.CSV文件可以用Notepad++同步打开，不影响程序；")+ "\r\n" +
+                            this.tranlate_str("2.使用excel工具会导致文件锁定不能写入,请复制再打开。"));
+                        this.cache1.Add(topRowData);
+                        this.showMsg1 = true;
+                    }
                 }
             }
             try
@@ -248,14 +261,19 @@ namespace ZenriVia
                         wr = new CsvFileWriter(sw);
                         wr.WriteRow(topRowData);
                     }
+                    this.cache2.RemoveAll(row => row.SequenceEqual(topRowData));
                 }
                 catch (Exception e)
                 {
-                    MessageBox.Show(this.tranlate_str("历史数据文件夹（Data/BmsInfo）下数据文件被外部程序占用，请关闭该程序!") + "\r\n" +
-                        this.tranlate_str("注意：") + "\r\n" +
-                        this.tranlate_str("1.CSV文件可以用Notepad++同步打开，不影响程序；")+ "\r\n" +
-                        this.tranlate_str("2.使用excel工具会导致文件锁定不能写入,请复制再打开。"));
-                    this.cache2.Add(topRowData);
+                    if (this.showMsg2 == false)
+                    {
+                        MessageBox.Show(this.tranlate_str("历史数据文件夹（Data/BmsInfo）下数据文件被外部程序占用，请关闭该程序!") + "\r\n" +
+                            this.tranlate_str("注意：") + "\r\n" +
+                            this.tranlate_str("1.CSV文件可以用Notepad++同步打开，不影响程序；")+ "\r\n" +
+                            this.tranlate_str("2.使用excel工具会导致文件锁定不能写入,请复制再打开。"));
+                        this.cache2.Add(topRowData);
+                        this.showMsg2 = true;
+                    }
                 }
             }
             try

@@ -75,6 +75,10 @@ namespace ZenriVia.Tests
             Assert.Equal(CheckState.Unchecked, SelectColumn.HeaderCellEx.CheckedAllState);
             foreach (DataGridViewRow row in grid.Rows)
                 Assert.False(((DataGridViewCheckBoxCellEx)row.Cells[0]).Checked);
+
+            grid.Rows[2].Cells[0].Value = DBNull.Value;
+            MouseClick(0, 2, 5, 5);
+            Assert.True(((DataGridViewCheckBoxCellEx)grid.Rows[2].Cells[0]).Checked);
         }
 
         [Fact]

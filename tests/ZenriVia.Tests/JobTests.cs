@@ -90,6 +90,8 @@ namespace ZenriVia.Tests
             using (BmsStandIn bms = new BmsStandIn("77"))
             using (FormDriver ui = new FormDriver())
             {
+                // The grids may only be changed on the UI thread.
+                Control.CheckForIllegalCrossThreadCalls = true;
                 ui.Connect(bms);
                 Assert.Equal("2.77.7", ui.Text("txTextBoxVersion"));
                 Assert.True(ui.WaitFor(() => ui.Text("txTextBoxTotalVoltage") == "523.4"));
@@ -151,6 +153,10 @@ namespace ZenriVia.Tests
                 ui.Pump(600);
                 typeof(Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(log, new object[] { EventArgs.Empty });
                 Assert.Equal("", log.Text);
+
+                ui.Call("SerialPort_DataReceived", null, new SerialPortHelper.SerialPortDataReceivedEventArgs<byte[]>(new byte[] { 0x01 }));
+                Assert.Contains("[接收, 01] ：01", log.Text);
+                Assert.EndsWith("数据接收出错！", log.Text);
             }
         }
 
@@ -283,7 +289,9 @@ namespace ZenriVia.Tests
             using (FormDriver ui = new FormDriver())
             {
                 string file = Path.Combine(ui.Folder, "fw.77.S19");
-                string[] records = Enumerable.Range(0, 60).Select(i => SRecord(3, 0x1000 + 32 * i, Enumerable.Range(i, 32).Select(b => (byte)b).ToArray()))
+                // Records of 8 data bytes make lines shorter than the 76 characters the progress
+                // estimate assumes.
+                string[] records = Enumerable.Range(0, 60).Select(i => SRecord(3, 0x1000 + 8 * i, Enumerable.Range(i, 8).Select(b => (byte)b).ToArray()))
                     .Prepend(SRecord(0, 0, new byte[] { 0x68, 0x64, 0x72 })).Append("S9030000FC").ToArray();
                 File.WriteAllText(file, string.Join("\r\n", records) + "\r\n");
                 ui.Connect(bms);

@@ -36,11 +36,13 @@ namespace ZenriVia.Tests
                 Assert.Equal("12.3", Show(ui, 0x7001, 123));
                 Assert.Equal("-12.3", Show(ui, 0x706D, 9877));
                 Assert.Equal("7", Show(ui, 0x7003, 7));
+                Assert.Equal("75", Show(ui, 0x70D5, 75));
 
                 Assert.Equal(30, Write(ui, 0x7013, "-20"));
                 Assert.Equal(36, Write(ui, 0x7001, "3.65"));
                 Assert.Equal(9875, Write(ui, 0x706D, "-12.5"));
                 Assert.Equal(7, Write(ui, 0x7003, "7.9"));
+                Assert.Equal(230, Write(ui, 0x70D5, "230"));
                 Assert.Equal(0xFFFF, Write(ui, 0x7013, "206"));
                 Assert.Equal(0xFFFF, Write(ui, 0x7001, "-1"));
                 Assert.True(ui.WaitFor(() => ui.Messages.Count == 2));
@@ -123,8 +125,9 @@ namespace ZenriVia.Tests
                 File.Delete(file);
                 ui.Set("LogFileCount", 10);
                 ui.Set("g_sendfalg", (ushort)6);
-                ui.Call("FileLogRecive", LogFrame(fault));
-                Assert.Equal(new[] { "2025/12/31-23:59:58,回馈过温,一般故障,0,-,7,50", "-,-,-,-,-,-,-" }, File.ReadAllLines(file, System.Text.Encoding.GetEncoding("gb2312")));
+                byte[] unnamedEvent = { 25, 1, 2, 3, 4, 5, 0x20, 1, 11, 0, 0, 0 };
+                ui.Call("FileLogRecive", LogFrame(fault, unnamedEvent));
+                Assert.Equal(new[] { "2025/12/31-23:59:58,回馈过温,一般故障,0,-,7,50", "2025/1/2-3:4:5,系统事件,-,-,11,0,0", "-,-,-,-,-,-,-" }, File.ReadAllLines(file, System.Text.Encoding.GetEncoding("gb2312")));
                 Assert.Equal((ushort)0, ui.Get<ushort>("g_sendfalg"));
             }
         }
@@ -155,6 +158,8 @@ namespace ZenriVia.Tests
                 File.WriteAllText(curve, "ABC:" + string.Join(",", Enumerable.Range(0, 100)));
                 ui.Click("txButton8");
                 Assert.Equal((ushort)0, ui.Get<ushort>("g_sendfalg"));
+                ui.SetText("txTextBox3", "");
+                ui.Click("txButton8");
                 Assert.Empty(ui.Get<ListBox>("listBox1").Items);
 
                 ui.SetText("txTextBox4", "113");
@@ -166,9 +171,11 @@ namespace ZenriVia.Tests
                 ui.Click("txButton11");
                 ui.SetText("txTextBox13", Path.Combine(ui.Folder, "fw.77.S19"));
                 ui.Click("txButton11");
-                Assert.True(ui.WaitFor(() => ui.Messages.Count == 7));
-                Assert.Equal(new[] { "参数设置超出范围", "参数设置超出范围", "Index was outside the bounds of the array.", "参数设置范围为 1-112",
-                    "文件不存在", "文件项目不对，请确认升级文件！", "请打开串口" }, ui.Messages);
+                ui.SetText("txTextBox13", Path.Combine(ui.Folder, "v1.2", "fw.77.S19"));
+                ui.Click("txButton11");
+                Assert.True(ui.WaitFor(() => ui.Messages.Count == 9));
+                Assert.Equal(new[] { "参数设置超出范围", "参数设置超出范围", "Index was outside the bounds of the array.", "文件不存在", "参数设置范围为 1-112",
+                    "文件不存在", "文件项目不对，请确认升级文件！", "请打开串口", "请打开串口" }, ui.Messages);
                 Assert.True(ui.Get<Control>("txButton11").Enabled);
             }
         }

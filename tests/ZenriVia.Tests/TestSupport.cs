@@ -240,6 +240,7 @@ namespace ZenriVia.Tests
                 Click("tButtonOpenCom");
             Pump(300);
             windowAnswerer.Stop();
+            Control.CheckForIllegalCrossThreadCalls = false;
             Form.Close();
             Form.Dispose();
             Environment.CurrentDirectory = oldDirectory;

@@ -45,8 +45,8 @@ namespace DataGridViewEx.DataGridViewExs.ColumnEx
 
         public bool Checked
         {
-            // A null Value reads as unchecked.
-            get { return Convert.ToBoolean(Value); }
+            // A null or database-null Value, as in a new row of a bound grid, reads as unchecked.
+            get { return Value != DBNull.Value && Convert.ToBoolean(Value); }
             set { Value = value; }
         }
 

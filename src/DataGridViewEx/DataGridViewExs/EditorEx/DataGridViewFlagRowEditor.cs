@@ -78,11 +78,14 @@ namespace DataGridViewEx.DataGridViewExs.EditorEx
                     }
 
                     m_editorService.DropDownControl(lb);
-                    if (lb.SelectedItem != null)
+                    // The list box is released once the drop-down has closed.
+                    object selected = lb.SelectedItem;
+                    lb.Dispose();
+                    if (selected != null)
                     {
                         // Choosing the none entry clears the value to an empty string, not null.
-                        if (lb.SelectedItem.ToString() == NullValue) return string.Empty;
-                            return lb.SelectedItem;
+                        if (selected.ToString() == NullValue) return string.Empty;
+                            return selected;
                     }
                 }
             }
