@@ -565,7 +565,7 @@ namespace ZenriVia
 
                 if (m_update_step == 2)  //出现升级后，第一帧数据未发出，消息错乱，进行软件重启
                 {
-                    m_update_error();
+                    this.Invoke(new MethodInvoker(() => m_update_error()));
                 }
                 m_update_step = 1;
                 return;
@@ -589,7 +589,7 @@ namespace ZenriVia
             // is logged and dropped.
             if (e.Data.Length < 3 || e.Data.Length - 5 != e.Data[2])
             {
-                this.txTextBoxLog.AppendText(tranlate_str("数据接收出错！"));
+                this.Invoke(new MethodInvoker(() => this.txTextBoxLog.AppendText(tranlate_str("数据接收出错！"))));
 
                 Array.Clear(e.Data, 0, e.Data.Length);
                 g_recive_flag = 0;
@@ -598,7 +598,7 @@ namespace ZenriVia
             // Function 0x14 replies go to the file log and never reach the register parser.
             if (e.Data[1] == 0x14)
             {
-                FileLogRecive(e.Data);
+                this.Invoke(new MethodInvoker(() => FileLogRecive(e.Data)));
                 g_recive_flag = 0;
                 return;
             }
@@ -619,22 +619,25 @@ namespace ZenriVia
             if (protocol.Request.RegAddress == g_staradrress)
             {
                 // These four addresses return 100-register curves. 29584 and 29594 return
-                // 10-register efficiency curves.
-                if (g_staradrress == 29184 || g_staradrress == 29284 || g_staradrress == 29384 || g_staradrress == 29484)
+                // 10-register efficiency curves. The boxes and the list are filled on the UI thread.
+                this.Invoke(new MethodInvoker(() =>
                 {
+                    if (g_staradrress == 29184 || g_staradrress == 29284 || g_staradrress == 29384 || g_staradrress == 29484)
+                    {
 
 
-                    CurveValueShow(response.Data);
+                        CurveValueShow(response.Data);
 
-                }
-                else if (g_staradrress == 29584 || g_staradrress == 29594)
-                {
-                    ChargeDischargeEfficiencyCurveShow(response.Data);
-                }
-                else
-                {
-                    ThresholdValueOrReThresholdValueShow(response.Data);
-                }
+                    }
+                    else if (g_staradrress == 29584 || g_staradrress == 29594)
+                    {
+                        ChargeDischargeEfficiencyCurveShow(response.Data);
+                    }
+                    else
+                    {
+                        ThresholdValueOrReThresholdValueShow(response.Data);
+                    }
+                }));
                 autoResetEvent.Set();
             }
             switch (protocol.Request.RegAddress)
@@ -656,7 +659,7 @@ namespace ZenriVia
                     autoResetEvent.Set();
                     break;
                 case 0x7900:
-                    BmsTimerShow(response.Data);
+                    this.Invoke(new MethodInvoker(() => BmsTimerShow(response.Data)));
                     autoResetEvent.Set();
                     break;
                 case 0x3000:
@@ -873,14 +876,15 @@ namespace ZenriVia
             if (WriteProtocolTaskMethodCTS != null)
                 WriteProtocolTaskMethodCTS.Cancel();
             StartCommunicationSign = false;
-            this.txTextBoxAddress.Enabled = true;
-            this.txTextBox11.Enabled = true;
-            this.txTextBox12.Enabled = true;
-            this.txButtonStartCommunication.Text = tranlate_str("启动通信");
-            this.radioButton1.Enabled = true;
-            this.radioButton2.Enabled = true;
+            // Called from the polling and serial threads too, so the controls are set through Invoke.
             this.Invoke(new MethodInvoker(() =>
             {
+                this.txTextBoxAddress.Enabled = true;
+                this.txTextBox11.Enabled = true;
+                this.txTextBox12.Enabled = true;
+                this.txButtonStartCommunication.Text = tranlate_str("启动通信");
+                this.radioButton1.Enabled = true;
+                this.radioButton2.Enabled = true;
                 SetSerialPortStatus(false);
                 UpdatePortNameToControl();
                 SerialPortTX = 0;

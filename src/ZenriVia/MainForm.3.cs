@@ -140,8 +140,11 @@ namespace ZenriVia
                                     g_sendfalg = 0;
                                     g_recive_flag = 0;
                                     logsendcount = 0;
-                                    label44.Text = tranlate_str("导出完成!");
-                                    progressBar1.Value = 0;
+                                    this.Invoke(new MethodInvoker(() =>
+                                    {
+                                        label44.Text = tranlate_str("导出完成!");
+                                        progressBar1.Value = 0;
+                                    }));
                                     continue;
                                 }
 
@@ -966,12 +969,13 @@ namespace ZenriVia
                         MessageBox.Show(tranlate_str("无效文件"));
                     }
                     // Assumes about 76 characters per S-record line; e.g. a 7600-character file
-                    // gives 100 steps.
-                    progressBar2.Maximum = str.Length / 76;   //设置进度条最大值
+                    // gives 100 steps. This runs on the serial thread, so the controls are set
+                    // through Invoke.
+                    this.Invoke(new MethodInvoker(() => progressBar2.Maximum = str.Length / 76));   //设置进度条最大值
                     autoResetEvent.WaitOne(1000);
                     SendUpgrateDate();
                     timer2.Enabled = false;
-                    label45.Text = tranlate_str("正在升级");
+                    this.Invoke(new MethodInvoker(() => label45.Text = tranlate_str("正在升级")));
                 }
                 catch
                 {
@@ -1047,7 +1051,7 @@ namespace ZenriVia
                         autoResetEvent.Reset();
                         autoResetEvent.WaitOne(10);
                         // The maximum is only an estimate, so the bar stops there on short lines.
-                        progressBar2.Value = Math.Min(progressBar2.Value + 1, progressBar2.Maximum);
+                        this.Invoke(new MethodInvoker(() => progressBar2.Value = Math.Min(progressBar2.Value + 1, progressBar2.Maximum)));
                         // Arms the timer3 watchdog until the flag is cleared again.
                         timer2flag = 1;
                         // The S9 record ends the transfer: the reader is closed and the loop waits
@@ -1055,9 +1059,12 @@ namespace ZenriVia
                         // waiting loop pass wakes.
                         if (resetstr == "S9030000FC")
                         {
-                            progressBar2.Value = progressBar2.Maximum;
+                            this.Invoke(new MethodInvoker(() =>
+                            {
+                                progressBar2.Value = progressBar2.Maximum;
 
-                            label45.Text = tranlate_str("升级完成");
+                                label45.Text = tranlate_str("升级完成");
+                            }));
                             timer2.Enabled = false;
                             timer2flag = 0;
                             timeout = 0;
@@ -1066,8 +1073,11 @@ namespace ZenriVia
                             autoResetEvent.WaitOne(10000);
                             g_recive_flag = 1;
                             autoResetEvent.Set();
-                            this.txButton11.Enabled = true;
-                            this.txButton10.Enabled = true;
+                            this.Invoke(new MethodInvoker(() =>
+                            {
+                                this.txButton11.Enabled = true;
+                                this.txButton10.Enabled = true;
+                            }));
                             ReSendstr = null;
                         }
                         return;
@@ -1076,10 +1086,13 @@ namespace ZenriVia
                 catch
                 {
                     timer2flag = 0;
-                    this.txButton11.Enabled = true;
-                    this.txButton10.Enabled = true;
-                    label45.Text = tranlate_str("升级错误");
-                    progressBar2.Value = 0;
+                    this.Invoke(new MethodInvoker(() =>
+                    {
+                        this.txButton11.Enabled = true;
+                        this.txButton10.Enabled = true;
+                        label45.Text = tranlate_str("升级错误");
+                        progressBar2.Value = 0;
+                    }));
                     MessageBox.Show(tranlate_str("升级有问题"));
                     g_sendfalg = 0;
                     ReSendstr = null;
@@ -1108,8 +1121,11 @@ namespace ZenriVia
                         autoResetEvent.WaitOne(1000);
                         g_recive_flag = 1;
                         autoResetEvent.Set();
-                        this.txButton11.Enabled = true;
-                        this.txButton10.Enabled = true;
+                        this.Invoke(new MethodInvoker(() =>
+                        {
+                            this.txButton11.Enabled = true;
+                            this.txButton10.Enabled = true;
+                        }));
                         g_recount = 0;
                         return;
                     }
@@ -1137,10 +1153,13 @@ namespace ZenriVia
                 catch
                 {
                     timer2flag = 0;
-                    this.txButton11.Enabled = true;
-                    this.txButton10.Enabled = true;
-                    label45.Text = tranlate_str("升级错误");
-                    progressBar2.Value = 0;
+                    this.Invoke(new MethodInvoker(() =>
+                    {
+                        this.txButton11.Enabled = true;
+                        this.txButton10.Enabled = true;
+                        label45.Text = tranlate_str("升级错误");
+                        progressBar2.Value = 0;
+                    }));
                     MessageBox.Show(tranlate_str("升级有问题"));
                     g_sendfalg = 0;
                     return;

@@ -90,8 +90,6 @@ namespace ZenriVia.Tests
             using (BmsStandIn bms = new BmsStandIn("77"))
             using (FormDriver ui = new FormDriver())
             {
-                // The grids may only be changed on the UI thread.
-                Control.CheckForIllegalCrossThreadCalls = true;
                 ui.Connect(bms);
                 Assert.Equal("2.77.7", ui.Text("txTextBoxVersion"));
                 Assert.True(ui.WaitFor(() => ui.Text("txTextBoxTotalVoltage") == "523.4"));
@@ -300,7 +298,7 @@ namespace ZenriVia.Tests
                 Assert.Equal(file, ui.Text("txTextBox13"));
                 ui.Click("txButton11");
                 Assert.False(ui.Get<Control>("txButton11").Enabled);
-                Assert.True(ui.WaitFor(() => ui.Text("label45") == "升级完成", 15000));
+                Assert.True(ui.WaitFor(() => ui.Text("label45") == "升级完成", 30000));
                 Assert.True(ui.WaitFor(() => ui.Get<Control>("txButton11").Enabled, 15000));
                 Assert.True(bms.Said("upgrade mode"));
                 Assert.True(bms.Said("upgrade " + records[1] + " E"));

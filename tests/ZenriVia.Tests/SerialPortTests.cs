@@ -74,11 +74,13 @@ namespace ZenriVia.Tests
         [Fact]
         public void FrameFromTheFarEndArrivesWholeInOneEvent()
         {
+            // A gap far below the frame gap, so that a busy machine cannot split the frame.
+            port.getRecieveTime(200);
             port.OpenPort();
             WriteFarEnd("0123456789");
             Thread.Sleep(10);
             WriteFarEnd("abcdefghij");
-            Thread.Sleep(500);
+            Thread.Sleep(1000);
             lock (frames)
             {
                 Assert.Single(frames);

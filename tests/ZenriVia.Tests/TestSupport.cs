@@ -96,6 +96,8 @@ namespace ZenriVia.Tests
             Environment.CurrentDirectory = Folder;
             if (prepare != null)
                 prepare(Folder);
+            // Controls may only be changed on the UI thread: off it, Mono's text measuring corrupts the heap.
+            Control.CheckForIllegalCrossThreadCalls = true;
             Form = new MainForm();
             Form.Show();
             windowAnswerer.Interval = 100;
