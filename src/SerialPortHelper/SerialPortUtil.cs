@@ -43,7 +43,7 @@ namespace SerialPortHelper
         /// <summary>
         /// 设置帧间隔(毫秒): 这么久没有新字节即认为一帧结束
         /// </summary>
-        public void getRecieveTime(int ms)
+        public void SetReceiveTime(int ms)
         {
             receiveTime = ms;
         }

@@ -63,7 +63,7 @@ namespace ZenriVia
         /// This list is matched by position too. Entry 25 is a single label standing in for the
         /// whole reserved span, so positions after it are not the raw numbers that span names.
         /// </summary>
-        public string[] Devicetype = new string[] { "", "单体电压检测模块", "单体温度检测模块", "总电压检测模块", "总电流检测模块", "Can通信模块",
+        public string[] DeviceType = new string[] { "", "单体电压检测模块", "单体温度检测模块", "总电压检测模块", "总电流检测模块", "Can通信模块",
             "串口通信模块", "Eeprom模块", "Flash模块", "SD模块", "RTC模块", "绝缘检测模块", "高压互锁检测模块", "预充电检测故障",
             "充电连续过流3次", "放电连续过流3次", "放电继电器粘连故障", "总负继电器粘连故障", "预充电继电器粘连故障",
             "慢充继电器粘连故障", "快充继电器粘连故障", "加热继电器粘连故障", "风扇继电器粘连故障", "硬件不兼容故障",
@@ -73,7 +73,7 @@ namespace ZenriVia
         /// warning.
         /// </summary>
         public string[] FaultLevel = new string[] { "故障解除", "严重故障", "一般故障", "警告" };
-        public string[] SysternEvent = new string[] { "", "按键开机唤醒", "充电机开机唤醒", "按键关机", "进入低功耗", "开始加热", "结束加热", 
+        public string[] SystemEvent = new string[] { "", "按键开机唤醒", "充电机开机唤醒", "按键关机", "进入低功耗", "开始加热", "结束加热", 
             "开始散热", "结束散热" ,"开启回馈", "结束回馈"};  //系统事件
         /// <summary>
         /// The request builders below use literal addresses instead of these constants, so changing
@@ -87,7 +87,7 @@ namespace ZenriVia
         /// 0x26 lies inside the 39-register overview block, which covers 0x0001 to 0x0027.
         /// </summary>
         public const ushort feedback_BatteryTemperatureRegisterStartAddress = 0x26;    //feedback温度寄存器起始地址
-        public const ushort AmbientTemperaturenRegisterStartAddress = 0x4000; //环境温度起始地址
+        public const ushort AmbientTemperatureRegisterStartAddress = 0x4000; //环境温度起始地址
         public const ushort BoardTemperatureRegisterStartAddress = 0x3000; //采集板温度寄存器起始地址
         public const ushort BMSAlarmAndFaultRegisterStartAddress = 0x0200;     //BMS告警故障寄存器起始地址
         public const ushort BMSTimeStartAddress = 0x7900;       //BMS时间起始地址
@@ -115,11 +115,11 @@ namespace ZenriVia
             RequestWrite.Address = addr;
         }
         //请求BMS概览 
-        public byte [] RequestBMSOverview(string vesiontype)
+        public byte [] RequestBMSOverview(string versiontype)
         {
             // Version type "77" reads the longer overview block of 39 registers. Every other value
             // reads 20 registers.
-            if(vesiontype=="77")
+            if(versiontype=="77")
             {
                 Request.RegNumber = 39;
             }

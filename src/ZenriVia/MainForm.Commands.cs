@@ -14,11 +14,11 @@ namespace ZenriVia
         /// <summary>
         ///  通信
         /// </summary>
-        private void WriteFirmwareTaskMethod(CancellationToken token)
+        private void WriteProtocolTaskMethod(CancellationToken token)
         {
             // Single loop that drives the serial link. It first repeats a version request every
             // 500 ms until autoResetEvent is set. After that it serves one action per pass, chosen
-            // by g_sendfalg: 1 read threshold, 2 write threshold, 3 set clock, 4 read clock, 5
+            // by g_sendflag: 1 read threshold, 2 write threshold, 3 set clock, 4 read clock, 5
             // send curve, 6 export log, 7 start upgrade, 8 idle during upgrade, and anything else
             // runs the status poll. Cancellation is checked once per pass.
             ushort retError = 0;
@@ -33,14 +33,14 @@ namespace ZenriVia
                     retError = this.serialPort.WriteData(RequestedMessage);
                     if (retError != 0)
                     {
-                        WriteDateWrong();
+                        WriteDataWrong();
                     }
                     SerialportSendPrintLog(RequestedMessage);
                     autoResetEvent.Reset();
                 }
 
-                g_sendfalg = 0;
-                g_recive_flag = 0;
+                g_sendflag = 0;
+                g_receive_flag = 0;
             } while (autoResetEvent.WaitOne(500) != true);
 
             while (true)
@@ -49,13 +49,13 @@ namespace ZenriVia
                 byte[] RequestedMessage;
                 if (this.txButton11.Enabled == true)
                 {
-                    if (g_sendfalg == 1)
+                    if (g_sendflag == 1)
                     {
-                        RequestedMessage = protocol.CheckThresholdValueOrReThresholdValue(g_staradrress);
+                        RequestedMessage = protocol.CheckThresholdValueOrReThresholdValue(g_startaddress);
                         retError = this.serialPort.WriteData(RequestedMessage);
                         if (retError != 0)
                         {
-                            WriteDateWrong();
+                            WriteDataWrong();
                         }
                         SerialportSendPrintLog(RequestedMessage);
                         autoResetEvent.Reset();
@@ -63,72 +63,72 @@ namespace ZenriVia
                         // flag 0, so polling resumes whether or not the reply came, unless another
                         // command was queued meanwhile.
                         autoResetEvent.WaitOne(500);
-                        if (g_sendfalg == 1) g_sendfalg = 0;
+                        if (g_sendflag == 1) g_sendflag = 0;
                     }
-                    else if (g_sendfalg == 8)
+                    else if (g_sendflag == 8)
                     {
-                        // Flag 8 is set by Recive_Upgrade_Command; it sends nothing and only paces
+                        // Flag 8 is set by Receive_Upgrade_Command; it sends nothing and only paces
                         // the loop at up to 500 ms per pass.
                         autoResetEvent.Reset();
                         autoResetEvent.WaitOne(500);
                     }
-                    else if (g_sendfalg == 2)
+                    else if (g_sendflag == 2)
                     {
-                        RequestedMessage = protocol.ConfigThresholdValueOrReThresholdValue(g_staradrress, g_value);
+                        RequestedMessage = protocol.ConfigThresholdValueOrReThresholdValue(g_startaddress, g_value);
                         retError = this.serialPort.WriteData(RequestedMessage);
                         if (retError != 0)
                         {
-                            WriteDateWrong();
+                            WriteDataWrong();
                         }
                         SerialportSendPrintLog(RequestedMessage);
                         autoResetEvent.Reset();
                         autoResetEvent.WaitOne(500);
-                        if (g_sendfalg == 2) g_sendfalg = 0;
+                        if (g_sendflag == 2) g_sendflag = 0;
                     }
-                    else if (g_sendfalg == 3)
+                    else if (g_sendflag == 3)
                     {
                         RequestedMessage = protocol.BmsTimeSet(time);
                         retError = this.serialPort.WriteData(RequestedMessage);
                         if (retError != 0)
                         {
-                            WriteDateWrong();
+                            WriteDataWrong();
                         }
                         SerialportSendPrintLog(RequestedMessage);
                         autoResetEvent.Reset();
                         autoResetEvent.WaitOne(500);
-                        if (g_sendfalg == 3) g_sendfalg = 0;
+                        if (g_sendflag == 3) g_sendflag = 0;
                     }
-                    else if (g_sendfalg == 4)
+                    else if (g_sendflag == 4)
                     {
                         RequestedMessage = protocol.BmsTimeCheck();
                         retError = this.serialPort.WriteData(RequestedMessage);
                         if (retError != 0)
                         {
-                            WriteDateWrong();
+                            WriteDataWrong();
                         }
                         SerialportSendPrintLog(RequestedMessage);
                         autoResetEvent.Reset();
                         autoResetEvent.WaitOne(500);
-                        if (g_sendfalg == 4) g_sendfalg = 0;
+                        if (g_sendflag == 4) g_sendflag = 0;
                     }
-                    else if (g_sendfalg == 5)
+                    else if (g_sendflag == 5)
                     {
-                        RequestedMessage = protocol.CurveConfig(g_staradrress, CurveValue);
+                        RequestedMessage = protocol.CurveConfig(g_startaddress, CurveValue);
                         retError = this.serialPort.WriteData(RequestedMessage);
                         if (retError != 0)
                         {
-                            WriteDateWrong();
+                            WriteDataWrong();
                         }
                         SerialportSendPrintLog(RequestedMessage);
                         autoResetEvent.Reset();
                         autoResetEvent.WaitOne(500);
-                        if (g_sendfalg == 5) g_sendfalg = 0;
+                        if (g_sendflag == 5) g_sendflag = 0;
                     }
-                    else if (g_sendfalg == 6)
+                    else if (g_sendflag == 6)
                     {
-                        // Log export alternates on g_recive_flag. A request is sent when the flag
+                        // Log export alternates on g_receive_flag. A request is sent when the flag
                         // is 0 and sets it to 1, and a pass that finds it at 1 clears it.
-                        if (g_recive_flag == 0)
+                        if (g_receive_flag == 0)
                         {
                             try
                             {
@@ -136,9 +136,9 @@ namespace ZenriVia
                                 // records were requested than asked for.
                                 if (this.progressBar1.Value >= LogFileCount || logsendcount > LogFileCount)
                                 {
-                                    logfilecount = 0;
-                                    g_sendfalg = 0;
-                                    g_recive_flag = 0;
+                                    logreceivecount = 0;
+                                    g_sendflag = 0;
+                                    g_receive_flag = 0;
                                     logsendcount = 0;
                                     this.Invoke(new MethodInvoker(() =>
                                     {
@@ -150,17 +150,17 @@ namespace ZenriVia
 
                                 // The request index steps by 6 per record received; e.g. after 20
                                 // records it is 120.
-                                ushort number = (ushort)(6 * logfilecount);
+                                ushort number = (ushort)(6 * logreceivecount);
                                 RequestedMessage = protocol.FileLogSend(number);
                                 retError = this.serialPort.WriteData(RequestedMessage);
                                 if (retError != 0)
                                 {
-                                    WriteDateWrong();
+                                    WriteDataWrong();
                                 }
                                 // Ten records are counted per request, matching the ten that
-                                // FileLogRecive decodes per frame.
+                                // FileLogReceive decodes per frame.
                                 logsendcount += 10;
-                                g_recive_flag = 1;
+                                g_receive_flag = 1;
                                 SerialportSendPrintLog(RequestedMessage);
                                 autoResetEvent.Reset();
                                 autoResetEvent.WaitOne(500);
@@ -172,22 +172,22 @@ namespace ZenriVia
                         }
                         else
                         {
-                            g_recive_flag = 0;
+                            g_receive_flag = 0;
                         }
                     }
-                    else if (g_sendfalg == 7)
+                    else if (g_sendflag == 7)
                     {
                         RequestedMessage = protocol.One_Click_Upgrade();
                         retError = this.serialPort.WriteData(RequestedMessage);
                         if (retError != 0)
                         {
-                            WriteDateWrong();
+                            WriteDataWrong();
                         }
                         SerialportSendPrintLog(RequestedMessage);
                         autoResetEvent.Reset();
                         // The upgrade command gets up to 10 s for its reply.
                         autoResetEvent.WaitOne(10000);
-                        g_sendfalg = 0;
+                        g_sendflag = 0;
                     }
                     else
                     {
@@ -206,7 +206,7 @@ namespace ZenriVia
                         // While no reply is pending, the poll steps through count 1..6 with one
                         // request per pass: ambient temperature, overview, alarms and faults,
                         // temperatures, voltages, board temperature.
-                        if (g_recive_flag == 0)
+                        if (g_receive_flag == 0)
                         {
                             if (count == 5)
                             {
@@ -219,12 +219,12 @@ namespace ZenriVia
 
                                     if (retError != 0)
                                     {
-                                        WriteDateWrong();
+                                        WriteDataWrong();
                                     }
                                     // Marks a reply as pending. If the flag is still set on the
                                     // next pass, the else branch below waits up to 5 s and then
                                     // repeats the version handshake.
-                                    g_recive_flag = 1;
+                                    g_receive_flag = 1;
                                     SerialportSendPrintLog(RequestedMessage);
                                     autoResetEvent.Reset();
                                     autoResetEvent.WaitOne(500);
@@ -238,9 +238,9 @@ namespace ZenriVia
                                 retError = this.serialPort.WriteData(RequestedMessage);
                                 if (retError != 0)
                                 {
-                                    WriteDateWrong();
+                                    WriteDataWrong();
                                 }
-                                g_recive_flag = 1;
+                                g_receive_flag = 1;
                                 SerialportSendPrintLog(RequestedMessage);
                                 autoResetEvent.Reset();
                                 autoResetEvent.WaitOne(500);
@@ -251,9 +251,9 @@ namespace ZenriVia
                                 retError = this.serialPort.WriteData(RequestedMessage);
                                 if (retError != 0)
                                 {
-                                    WriteDateWrong();
+                                    WriteDataWrong();
                                 }
-                                g_recive_flag = 1;
+                                g_receive_flag = 1;
                                 SerialportSendPrintLog(RequestedMessage);
                                 autoResetEvent.Reset();
                                 // Alarms and faults get up to 1 s for their reply.
@@ -261,13 +261,13 @@ namespace ZenriVia
                             }
                             else if (count == 2)
                             {
-                                RequestedMessage = protocol.RequestBMSOverview(vesiontype);
+                                RequestedMessage = protocol.RequestBMSOverview(versiontype);
                                 retError = this.serialPort.WriteData(RequestedMessage);
                                 if (retError != 0)
                                 {
-                                    WriteDateWrong();
+                                    WriteDataWrong();
                                 }
-                                g_recive_flag = 1;
+                                g_receive_flag = 1;
                                 SerialportSendPrintLog(RequestedMessage);
                                 autoResetEvent.Reset();
                                 autoResetEvent.WaitOne(500);
@@ -276,15 +276,15 @@ namespace ZenriVia
                             {
                                 // Ambient temperature is requested only with radioButton2 checked
                                 // or version type "77"; otherwise step 1 sends nothing.
-                                if (radioButton2.Checked == true || vesiontype == "77")
+                                if (radioButton2.Checked == true || versiontype == "77")
                                 {
                                     RequestedMessage = protocol.RequestAmbientTemperature();
                                     retError = this.serialPort.WriteData(RequestedMessage);
                                     if (retError != 0)
                                     {
-                                        WriteDateWrong();
+                                        WriteDataWrong();
                                     }
-                                    g_recive_flag = 1;
+                                    g_receive_flag = 1;
                                     SerialportSendPrintLog(RequestedMessage);
                                     autoResetEvent.Reset();
                                     autoResetEvent.WaitOne(500);
@@ -292,13 +292,13 @@ namespace ZenriVia
                             }
                             else if (count == 6)
                             {
-                                // This request leaves g_recive_flag at 0. count = 0 followed by
+                                // This request leaves g_receive_flag at 0. count = 0 followed by
                                 // count++ restarts the cycle at 1.
                                 RequestedMessage = protocol.RequestBoardTemperature();
                                 retError = this.serialPort.WriteData(RequestedMessage);
                                 if (retError != 0)
                                 {
-                                    WriteDateWrong();
+                                    WriteDataWrong();
                                 }
                                 SerialportSendPrintLog(RequestedMessage);
                                 autoResetEvent.Reset();
@@ -324,13 +324,13 @@ namespace ZenriVia
                                         retError = this.serialPort.WriteData(RequestedMessage);
                                         if (retError != 0)
                                         {
-                                            WriteDateWrong();
+                                            WriteDataWrong();
                                         }
                                         SerialportSendPrintLog(RequestedMessage);
                                         autoResetEvent.Reset();
 
-                                        g_sendfalg = 0;
-                                        g_recive_flag = 0;
+                                        g_sendflag = 0;
+                                        g_receive_flag = 0;
                                     }
 
                                 } while (autoResetEvent.WaitOne(500) != true);
@@ -338,7 +338,7 @@ namespace ZenriVia
                         }
                     }
                 }
-                else if (g_sendfalg == 7)
+                else if (g_sendflag == 7)
                 {
                     // While txButton11 is disabled, only flag 7 is served; other flags are left as
                     // they are.
@@ -346,12 +346,12 @@ namespace ZenriVia
                     retError = this.serialPort.WriteData(RequestedMessage);
                     if (retError != 0)
                     {
-                        WriteDateWrong();
+                        WriteDataWrong();
                     }
                     SerialportSendPrintLog(RequestedMessage);
                     autoResetEvent.Reset();
                     autoResetEvent.WaitOne(10000);
-                    g_sendfalg = 0;
+                    g_sendflag = 0;
                 }
             }
         }
@@ -412,7 +412,7 @@ namespace ZenriVia
             if (Indexnum > -1)
             {
                 this.txTextBox1.Text = e.Node.Text;
-                g_staradrress = ushort.Parse(e.Node.Name);
+                g_startaddress = ushort.Parse(e.Node.Name);
             }
         }
 
@@ -425,7 +425,7 @@ namespace ZenriVia
             if (Indexnum > -1)
             {
                 this.txTextBox1.Text = e.Node.Text;
-                g_staradrress = ushort.Parse(e.Node.Name);
+                g_startaddress = ushort.Parse(e.Node.Name);
             }
         }
 
@@ -438,7 +438,7 @@ namespace ZenriVia
             if (Indexnum > -1)
             {
                 this.txTextBox1.Text = e.Node.Text;
-                g_staradrress = ushort.Parse(e.Node.Name);
+                g_startaddress = ushort.Parse(e.Node.Name);
             }
         }
 
@@ -449,8 +449,8 @@ namespace ZenriVia
 
         private void txButton2_Click(object sender, EventArgs e)
         {
-            // The loop sends the read for g_staradrress on its next pass.
-            g_sendfalg = 1; //读取指令
+            // The loop sends the read for g_startaddress on its next pass.
+            g_sendflag = 1; //读取指令
         }
 
         private void txButton1_Click(object sender, EventArgs e)
@@ -458,7 +458,7 @@ namespace ZenriVia
             decimal value= new decimal(0);
             // These addresses are refused as read-only. 0x7200 is also the first curve address set
             // by txButton8_Click.
-            if (g_staradrress== 0x7200 || g_staradrress == 0x7264|| g_staradrress == 0x72C8 || g_staradrress == 0x732C || g_staradrress == 0x7390 || g_staradrress == 0x739A)
+            if (g_startaddress== 0x7200 || g_startaddress == 0x7264|| g_startaddress == 0x72C8 || g_startaddress == 0x732C || g_startaddress == 0x7390 || g_startaddress == 0x739A)
             {
                 MessageBox.Show(tranlate_str("此参数只能查询"));
             }
@@ -470,11 +470,11 @@ namespace ZenriVia
             {
                 decimal val = Convert.ToDecimal(this.txTextBox2.Text);
                 //计数 1 偏移 50
-                if ((g_staradrress >= 0x7013 && g_staradrress <= 0x7059 && (g_staradrress - 0x7013) % 3 != 2)
-                    || (g_staradrress >= 0x7088 && g_staradrress <= 0x70A1 && (g_staradrress - 0x7088) % 3 != 2)
-                    || (g_staradrress >= 0x70C4 && g_staradrress <= 0x70C8 && (g_staradrress - 0x70C4) % 3 != 2)
-                    || (g_staradrress == 0x7988)
-                    || (g_staradrress >= 0x70D3 && g_staradrress <= 0x70DA && (g_staradrress - 0x70D3) % 3 != 2))
+                if ((g_startaddress >= 0x7013 && g_startaddress <= 0x7059 && (g_startaddress - 0x7013) % 3 != 2)
+                    || (g_startaddress >= 0x7088 && g_startaddress <= 0x70A1 && (g_startaddress - 0x7088) % 3 != 2)
+                    || (g_startaddress >= 0x70C4 && g_startaddress <= 0x70C8 && (g_startaddress - 0x70C4) % 3 != 2)
+                    || (g_startaddress == 0x7988)
+                    || (g_startaddress >= 0x70D3 && g_startaddress <= 0x70DA && (g_startaddress - 0x70D3) % 3 != 2))
                 {
                     // Sent as value + 50, so -50..205 maps to 0..255; e.g. -20 is sent as 30. In
                     // each listed block, every third address (offset % 3 == 2) is left out and
@@ -488,12 +488,12 @@ namespace ZenriVia
                     value = g_value;
                 }
                 //计数 0.1
-                else if ((g_staradrress >= 0x7001 && g_staradrress <= 0x7011 && (g_staradrress - 0x7001) % 3 != 2)
-                    || (g_staradrress >= 0x705B && g_staradrress <= 0x706B && (g_staradrress - 0x705B) % 3 != 2)
-                    || (g_staradrress >= 0x707F && g_staradrress <= 0x7086 && (g_staradrress - 0x707F) % 3 != 2)
-                    || (g_staradrress >= 0x70BE && g_staradrress <= 0x70C2 && (g_staradrress - 0x70BE) % 3 != 2)
-                    || (g_staradrress == 0x7807) || (g_staradrress == 0x7809) || (g_staradrress == 0x780B) || (g_staradrress == 0x7985) || (g_staradrress == 0x7987)
-                    || (g_staradrress == 7) || (g_staradrress == 8) || (g_staradrress == 0x7810) || (g_staradrress == 0x7811))
+                else if ((g_startaddress >= 0x7001 && g_startaddress <= 0x7011 && (g_startaddress - 0x7001) % 3 != 2)
+                    || (g_startaddress >= 0x705B && g_startaddress <= 0x706B && (g_startaddress - 0x705B) % 3 != 2)
+                    || (g_startaddress >= 0x707F && g_startaddress <= 0x7086 && (g_startaddress - 0x707F) % 3 != 2)
+                    || (g_startaddress >= 0x70BE && g_startaddress <= 0x70C2 && (g_startaddress - 0x70BE) % 3 != 2)
+                    || (g_startaddress == 0x7807) || (g_startaddress == 0x7809) || (g_startaddress == 0x780B) || (g_startaddress == 0x7985) || (g_startaddress == 0x7987)
+                    || (g_startaddress == 7) || (g_startaddress == 8) || (g_startaddress == 0x7810) || (g_startaddress == 0x7811))
                 {
                     // Sent in 0.1 steps, so 0..5000 maps to 0..50000. The cast truncates, so 3.65
                     // is sent as 36.
@@ -506,9 +506,9 @@ namespace ZenriVia
                     value = g_value;
                 }
                 //计数 0.1 偏移 -1000
-                else if ((g_staradrress >= 0x706D && g_staradrress <= 0x707D && (g_staradrress - 0x706D) % 3 != 2)
-                    || (g_staradrress == 0x7808) || (g_staradrress == 0x780A) || (g_staradrress == 0x780C) || (g_staradrress == 0x7907)
-                    || (g_staradrress == 0x70CA) || (g_staradrress == 0x70CB) || (g_staradrress == 0x7101))
+                else if ((g_startaddress >= 0x706D && g_startaddress <= 0x707D && (g_startaddress - 0x706D) % 3 != 2)
+                    || (g_startaddress == 0x7808) || (g_startaddress == 0x780A) || (g_startaddress == 0x780C) || (g_startaddress == 0x7907)
+                    || (g_startaddress == 0x70CA) || (g_startaddress == 0x70CB) || (g_startaddress == 0x7101))
                 {
                     // Sent as (value + 1000) in 0.1 steps, so -1000..1000 maps to 0..20000; e.g.
                     // -12.5 is sent as 9875.
@@ -533,7 +533,7 @@ namespace ZenriVia
                 }
                 this.listBox1.Items.Add(this.txTextBox1.Text + this.txTextBox2.Text);
                 // Set after g_value so the loop sends the new value.
-                g_sendfalg = 2;
+                g_sendflag = 2;
             }
         }
 
@@ -553,12 +553,12 @@ namespace ZenriVia
                 MessageBox.Show(tranlate_str("参数设置超出范围"));
             }
             else
-                g_sendfalg = 3;
+                g_sendflag = 3;
         }
 
         private void txButton5_Click(object sender, EventArgs e)
         {
-            g_sendfalg = 4;
+            g_sendflag = 4;
         }
 
         private void txButton6_Click(object sender, EventArgs e)
@@ -613,7 +613,7 @@ namespace ZenriVia
             // Any other first token returns without a message.
             if (strTemp[0] == "SOC")
             {
-                g_staradrress = 0x7200; //设置第一个曲线地址
+                g_startaddress = 0x7200; //设置第一个曲线地址
             }
             else
                 return;
@@ -623,7 +623,7 @@ namespace ZenriVia
                 for(int i=0; i < 100; i++) 
                 {
                     // Fewer than 100 values, or one that is not a 0..65535 number, throws here.
-                    // The catch shows it and leaves g_sendfalg unchanged; CurveValue keeps what
+                    // The catch shows it and leaves g_sendflag unchanged; CurveValue keeps what
                     // was copied before the failure.
                     CurveValue[i] = Convert.ToUInt16(strTemp[i + 1]);
                 }
@@ -639,7 +639,7 @@ namespace ZenriVia
                 return;
             }
             // Queued only after all 100 values are stored.
-            g_sendfalg = 5;
+            g_sendflag = 5;
         }
         //事件记录导出
         private void txButton9_Click(object sender, EventArgs e)
@@ -651,9 +651,9 @@ namespace ZenriVia
                 MessageBox.Show(tranlate_str("参数设置范围为") + " 1-112");
                 return;
             }
-            // logfilecount is non-zero while an export runs, so a second export is refused until
+            // logreceivecount is non-zero while an export runs, so a second export is refused until
             // the first ends.
-            if (logfilecount != 0)
+            if (logreceivecount != 0)
             {
                 MessageBox.Show(tranlate_str("文件没有数据")); return;
             }
@@ -666,7 +666,7 @@ namespace ZenriVia
             LogFilePath = saveFileDialog1.FileName;
             string row = tranlate_str("故障时间") + "," + tranlate_str("故障名称") + "," + tranlate_str("故障等级") + "," + tranlate_str("从机编号") +","+ tranlate_str("设备编号") +","+ tranlate_str("单体编号") +","+ tranlate_str("故障值");
             // Opened with append set, so picking an existing file adds the header after its
-            // content. It is written as GB2312, like the rows in FileLogRecive. A file that cannot
+            // content. It is written as GB2312, like the rows in FileLogReceive. A file that cannot
             // be written, e.g. one held open elsewhere, is reported and no export starts.
             try
             {
@@ -681,14 +681,14 @@ namespace ZenriVia
                 MessageBox.Show(ex.Message);
                 return;
             }
-            // The bar counts records, the same unit as logfilecount.
+            // The bar counts records, the same unit as logreceivecount.
             this.progressBar1.Maximum = LogFileCount;
             // Set after the header is written, so the loop requests records only once the file
             // exists.
-            g_sendfalg = 6;
+            g_sendflag = 6;
         }
 
-        private void FileLogRecive(byte[] data)
+        private void FileLogReceive(byte[] data)
         {
             string row;
             for (int i = 0; i < 10; i++)
@@ -696,16 +696,16 @@ namespace ZenriVia
                 // The counter is advanced before the limit check. So with LogFileCount = N, rows
                 // 1..N are written and record N+1 resets the export state instead of being
                 // written.
-                logfilecount++;
+                logreceivecount++;
                 
                 try
                 {
-                    if (logfilecount > LogFileCount)
+                    if (logreceivecount > LogFileCount)
                     {
-                        logfilecount = 0;
-                        g_sendfalg = 0;
+                        logreceivecount = 0;
+                        g_sendflag = 0;
                         logsendcount = 0;
-                        g_recive_flag = 0;
+                        g_receive_flag = 0;
                         label44.Text = tranlate_str("导出完成!");
                         progressBar1.Value = 0;
                         break;
@@ -716,7 +716,7 @@ namespace ZenriVia
                     MessageBox.Show(ex.Message);
                     return;
                 }
-                this.progressBar1.Value = logfilecount;//显示进度条
+                this.progressBar1.Value = logreceivecount;//显示进度条
                 // An exception while decoding or writing a record ends the export, and its message
                 // is shown in place of the completion text.
                 try
@@ -732,10 +732,10 @@ namespace ZenriVia
                             writetext.WriteLine(row);
                         }
                         this.progressBar1.Value = this.LogFileCount;//显示进度条
-                        logfilecount = 0;
-                        g_sendfalg = 0;
+                        logreceivecount = 0;
+                        g_sendflag = 0;
                         logsendcount = 0;
-                        g_recive_flag = 0;
+                        g_receive_flag = 0;
                         label44.Text = tranlate_str("导出完成!");
                         progressBar1.Value = 0;
                         return;
@@ -758,7 +758,7 @@ namespace ZenriVia
                         faultlevel = data[12 + 12 * i].ToString();
                     else
                         faultlevel = protocol.FaultLevel[data[12 + 12 * i]];
-                    string bnuber = data[14 + 12 * i].ToString();
+                    string cellnumber = data[14 + 12 * i].ToString();
                     // Raw value, e.g. bytes 0x0E, 0x42 give 3650.
                     int val = (data[15 + 12 * i] << 8) | data[16 + 12 * i];
                     decimal value;
@@ -797,8 +797,8 @@ namespace ZenriVia
                     {
                         value = val;
                     }
-                    string vlaueSlave = value.ToString();
-                    string devCode,faultBnuber;
+                    string faultvalue = value.ToString();
+                    string devCode,slavenumber;
                     // Code 0x11 reads byte 13 as a device type (names for 0..27). Code 0x20 reads
                     // it as a system event (names for 1..10, 0xFE for abnormal run) and blanks the
                     // level. Any other code reads byte 13 as the slave number.
@@ -807,8 +807,8 @@ namespace ZenriVia
                         if (data[13 + 12 * i] > 27)
                             devCode = data[13 + 12 * i].ToString();
                         else
-                            devCode = protocol.Devicetype[data[13 + 12 * i]];
-                        faultBnuber = "-";
+                            devCode = protocol.DeviceType[data[13 + 12 * i]];
+                        slavenumber = "-";
                     }
                     else if (data[11 + 12 * i] == 0x20)
                     {
@@ -819,19 +819,19 @@ namespace ZenriVia
                         else if ((data[13 + 12 * i] > 10) || data[13 + 12 * i] <= 0)
                             devCode = data[13 + 12 * i].ToString();
                         else
-                            devCode = protocol.SysternEvent[data[13 + 12 * i]];
-                        faultBnuber = "-";
+                            devCode = protocol.SystemEvent[data[13 + 12 * i]];
+                        slavenumber = "-";
                         faultlevel="-";
                     }
                     else
                     {
                         devCode = "-";
-                        faultBnuber = data[13 + 12 * i].ToString();
+                        slavenumber = data[13 + 12 * i].ToString();
                     }
            
                     // Column order is slave number, device, cell number, the same as the header
                     // written by txButton9_Click.
-                    row = time + "," + faultname + "," + faultlevel + "," + faultBnuber + "," + devCode + "," + bnuber + "," + vlaueSlave;
+                    row = time + "," + faultname + "," + faultlevel + "," + slavenumber + "," + devCode + "," + cellnumber + "," + faultvalue;
                     // Each row reopens the file in append mode as GB2312, so the file must stay
                     // writable for the whole export.
                     using (StreamWriter writetext = new StreamWriter(LogFilePath, true, Encoding.GetEncoding("gb2312")))
@@ -841,10 +841,10 @@ namespace ZenriVia
                 }
                 catch (Exception ex)
                 {
-                    logfilecount = 0;
-                    g_sendfalg = 0;
+                    logreceivecount = 0;
+                    g_sendflag = 0;
                     logsendcount = 0;
-                    g_recive_flag = 0;
+                    g_receive_flag = 0;
                     label44.Text = ex.Message;
                     progressBar1.Value = 0;
                     MessageBox.Show(ex.Message);
@@ -916,10 +916,10 @@ namespace ZenriVia
             
             if (file == "") { MessageBox.Show(tranlate_str("文件不存在")); return; }
             // The project tag is the segment after the first dot in the file name; e.g.
-            // "fw.77.S19" gives "77". It must equal vesiontype unless vesiontype is a single
+            // "fw.77.S19" gives "77". It must equal versiontype unless versiontype is a single
             // space.
             string[] strTemp = Path.GetFileName(file).Split(new char[] { '.'});
-            if (strTemp[1] != vesiontype&& vesiontype!=" ")
+            if (strTemp[1] != versiontype&& versiontype!=" ")
             {
                 MessageBox.Show(tranlate_str("文件项目不对，请确认升级文件！")); return;
             }
@@ -932,15 +932,15 @@ namespace ZenriVia
             // Flag 7 makes the loop send the upgrade command. timer2 times out the command reply
             // and timer3 watches each line. Disabling txButton11 marks the upgrade as running and
             // stops normal polling.
-            g_sendfalg = 7;
+            g_sendflag = 7;
             timer2.Enabled = true;
             timer3.Enabled = true;
             txButton11.Enabled = false;
             txButton10.Enabled = false;
             txButton12.Enabled = true;
             label45.Text = tranlate_str("准备升级");
-            g_upgrate_reset_flag = 0;
-            // The reader stays open across calls. SendUpgrateDate reads one line per call, and the
+            g_upgrade_reset_flag = 0;
+            // The reader stays open across calls. SendUpgradeData reads one line per call, and the
             // reader is closed after the S9 record, when resends run out, or here when an upgrade
             // that ended another way left it open.
             if (reader != null) reader.Close();
@@ -948,14 +948,14 @@ namespace ZenriVia
             m_update_step = 0;//升级标志
         }
 
-        private void Recive_Upgrade_Command()
+        private void Receive_Upgrade_Command()
         {
             // The command was answered: stop its timeout and park the loop with flag 8.
             timer2.Enabled = false;
-            g_sendfalg = 8;
+            g_sendflag = 8;
         }
 
-        private void Send_Upgrade_Date()
+        private void Send_Upgrade_Data()
         {
             string file = this.txTextBox13.Text; 
             if (txButton11.Enabled != true)
@@ -973,7 +973,7 @@ namespace ZenriVia
                     // through Invoke.
                     this.Invoke(new MethodInvoker(() => progressBar2.Maximum = str.Length / 76));   //设置进度条最大值
                     autoResetEvent.WaitOne(1000);
-                    SendUpgrateDate();
+                    SendUpgradeData();
                     timer2.Enabled = false;
                     this.Invoke(new MethodInvoker(() => label45.Text = tranlate_str("正在升级")));
                 }
@@ -992,17 +992,17 @@ namespace ZenriVia
             this.txButton11.Enabled = true;
             this.txButton10.Enabled = true;
             label45.Text = tranlate_str("升级超时");
-            g_sendfalg = 0;
+            g_sendflag = 0;
             MessageBox.Show(tranlate_str("升级超时1！"));
         }
 
         private void txButton12_Click(object sender, EventArgs e)
         {
             ushort retError = 0;
-            // The S9 record is sent directly. g_upgrate_reset_flag = 1 makes the next
-            // SendUpgrateDate or ReSendUpgrateDate call stop without sending.
+            // The S9 record is sent directly. g_upgrade_reset_flag = 1 makes the next
+            // SendUpgradeData or ReSendUpgradeData call stop without sending.
             string reset_str = "S9030000FC"; //位升级指令
-            g_upgrate_reset_flag = 1;
+            g_upgrade_reset_flag = 1;
             timer2.Enabled = false;
             timer3.Enabled = false;
             this.txButton11.Enabled = true;
@@ -1012,7 +1012,7 @@ namespace ZenriVia
             retError = this.serialPort.WriteData(reset_str);
             if (retError != 0)
             {
-                WriteDateWrong();
+                WriteDataWrong();
             }
             autoResetEvent.Reset();
             autoResetEvent.WaitOne(500);
@@ -1021,7 +1021,7 @@ namespace ZenriVia
 
         
         
-        private void SendUpgrateDate()
+        private void SendUpgradeData()
         {
             ushort retError = 0;
             //发送数据
@@ -1030,34 +1030,34 @@ namespace ZenriVia
                 try
                 {
                     // Sends one S-record line per call and keeps it in ReSendstr for
-                    // ReSendUpgrateDate. At end of file nothing is sent.
-                    resetstr =  reader.ReadLine();
-                    if (resetstr != null)
+                    // ReSendUpgradeData. At end of file nothing is sent.
+                    sendstr =  reader.ReadLine();
+                    if (sendstr != null)
                     {
-                        ReSendstr = resetstr;
+                        ReSendstr = sendstr;
                         // A line read while a reset is pending is dropped, not sent.
-                        if (g_upgrate_reset_flag == 1) //停止发送标志，停止向下位机发送数据
+                        if (g_upgrade_reset_flag == 1) //停止发送标志，停止向下位机发送数据
                         {
-                            timer2flag = 0;
+                            timer3flag = 0;
                             timeout = 0;
-                            g_upgrate_reset_flag = 0;
+                            g_upgrade_reset_flag = 0;
                             return;
                         }
-                        retError = this.serialPort.WriteData(resetstr);
+                        retError = this.serialPort.WriteData(sendstr);
                         if (retError != 0)
                         {
-                            WriteDateWrong();
+                            WriteDataWrong();
                         }
                         autoResetEvent.Reset();
                         autoResetEvent.WaitOne(10);
                         // The maximum is only an estimate, so the bar stops there on short lines.
                         this.Invoke(new MethodInvoker(() => progressBar2.Value = Math.Min(progressBar2.Value + 1, progressBar2.Maximum)));
                         // Arms the timer3 watchdog until the flag is cleared again.
-                        timer2flag = 1;
+                        timer3flag = 1;
                         // The S9 record ends the transfer: the reader is closed and the loop waits
-                        // up to 10 s. It then sets g_recive_flag and signals autoResetEvent so a
+                        // up to 10 s. It then sets g_receive_flag and signals autoResetEvent so a
                         // waiting loop pass wakes.
-                        if (resetstr == "S9030000FC")
+                        if (sendstr == "S9030000FC")
                         {
                             this.Invoke(new MethodInvoker(() =>
                             {
@@ -1066,12 +1066,12 @@ namespace ZenriVia
                                 label45.Text = tranlate_str("升级完成");
                             }));
                             timer2.Enabled = false;
-                            timer2flag = 0;
+                            timer3flag = 0;
                             timeout = 0;
                             reader.Close();
-                            g_sendfalg = 0;
+                            g_sendflag = 0;
                             autoResetEvent.WaitOne(10000);
-                            g_recive_flag = 1;
+                            g_receive_flag = 1;
                             autoResetEvent.Set();
                             this.Invoke(new MethodInvoker(() =>
                             {
@@ -1085,7 +1085,7 @@ namespace ZenriVia
                 }
                 catch
                 {
-                    timer2flag = 0;
+                    timer3flag = 0;
                     this.Invoke(new MethodInvoker(() =>
                     {
                         this.txButton11.Enabled = true;
@@ -1094,14 +1094,14 @@ namespace ZenriVia
                         progressBar2.Value = 0;
                     }));
                     MessageBox.Show(tranlate_str("升级有问题"));
-                    g_sendfalg = 0;
+                    g_sendflag = 0;
                     ReSendstr = null;
                     return;
                 }
             }
         }
 
-        private void ReSendUpgrateDate()
+        private void ReSendUpgradeData()
         {
             ushort retError = 0;
             if (txButton11.Enabled != true)
@@ -1114,12 +1114,12 @@ namespace ZenriVia
                     {
                         MessageBox.Show(tranlate_str("通信异常！"));
                         timer2.Enabled = false;
-                        timer2flag = 0;
+                        timer3flag = 0;
                         timeout = 0;
                         reader.Close();
-                        g_sendfalg = 0;
+                        g_sendflag = 0;
                         autoResetEvent.WaitOne(1000);
-                        g_recive_flag = 1;
+                        g_receive_flag = 1;
                         autoResetEvent.Set();
                         this.Invoke(new MethodInvoker(() =>
                         {
@@ -1131,28 +1131,28 @@ namespace ZenriVia
                     }
                     if (ReSendstr != null)
                     {
-                        if (g_upgrate_reset_flag == 1) //停止发送标志，停止向下位机发送数据
+                        if (g_upgrade_reset_flag == 1) //停止发送标志，停止向下位机发送数据
                         {
-                            timer2flag = 0;
+                            timer3flag = 0;
                             timeout = 0;
-                            g_upgrate_reset_flag = 0;
+                            g_upgrade_reset_flag = 0;
                             return;
                         }
                         retError = this.serialPort.WriteData(ReSendstr);
                         if (retError != 0)
                         {
-                            WriteDateWrong();
+                            WriteDataWrong();
                         }
                         autoResetEvent.Reset();
                         autoResetEvent.WaitOne(10);
-                        timer2flag = 1;
+                        timer3flag = 1;
                         g_recount += 1;
                         return;
                     }
                 }
                 catch
                 {
-                    timer2flag = 0;
+                    timer3flag = 0;
                     this.Invoke(new MethodInvoker(() =>
                     {
                         this.txButton11.Enabled = true;
@@ -1161,7 +1161,7 @@ namespace ZenriVia
                         progressBar2.Value = 0;
                     }));
                     MessageBox.Show(tranlate_str("升级有问题"));
-                    g_sendfalg = 0;
+                    g_sendflag = 0;
                     return;
                 }
             }
@@ -1173,18 +1173,18 @@ namespace ZenriVia
             // needed.
             this.txButton11.Enabled = true;
             this.txButton10.Enabled = true;
-            timer2flag = 0;
+            timer3flag = 0;
             label45.Text = tranlate_str("升级错误");
             progressBar2.Value = 0;
             MessageBox.Show(tranlate_str("设备接收到异常数据，需要重新复位升级"));
-            g_sendfalg = 0;
+            g_sendflag = 0;
         }
 
         private void timer3_Tick(object sender, EventArgs e)
         {
-            if (timer2flag == 1)
+            if (timer3flag == 1)
             {
-                // Counts ticks while a line awaits its reply, and any tick with timer2flag clear
+                // Counts ticks while a line awaits its reply, and any tick with timer3flag clear
                 // resets the count. Five ticks in a row (timeout > 4) abort the upgrade.
                 timeout++;
             }
@@ -1198,8 +1198,8 @@ namespace ZenriVia
                 this.txButton11.Enabled = true;
                 this.txButton10.Enabled = true;
                 label45.Text = tranlate_str("升级超时")+"2";
-                timer2flag = 0;
-                g_sendfalg = 0;
+                timer3flag = 0;
+                g_sendflag = 0;
                 timeout = 0;
                 MessageBox.Show(tranlate_str("升级超时")+"2");
             }

@@ -42,8 +42,8 @@ namespace ZenriVia
             this.tcBoxStopBits = new TX.Framework.WindowUI.Controls.TXComboBox();
             this.label5 = new System.Windows.Forms.Label();
             this.tcBoxComParity = new TX.Framework.WindowUI.Controls.TXComboBox();
-            this.RevieveTime = new System.Windows.Forms.Label();
-            this.tcReveiveTime = new TX.Framework.WindowUI.Controls.TXComboBox();
+            this.ReceiveTime = new System.Windows.Forms.Label();
+            this.tcReceiveTime = new TX.Framework.WindowUI.Controls.TXComboBox();
             this.tButtonOpenCom = new TX.Framework.WindowUI.Controls.TXButton();
             this.tButtonRefreshCom = new TX.Framework.WindowUI.Controls.TXButton();
             this.tRadioComOpenStatus = new TX.Framework.WindowUI.Controls.TXRadioButton();
@@ -259,7 +259,7 @@ namespace ZenriVia
             this.label3.Text = "数据位：";
             this.label4.Text = "停止位：";
             this.label5.Text = "校验位：";
-            this.RevieveTime.Text = "接收时间(ms)：";
+            this.ReceiveTime.Text = "接收时间(ms)：";
             this.label16.Text = "电池节数：";
             this.label17.Text = "温度个数：";
             this.tcBoxComBaudRate.Items.AddRange(new object[] { "9600", "19200", "38400", "57600", "115200" });
@@ -270,8 +270,8 @@ namespace ZenriVia
             this.tcBoxStopBits.Text = "1";
             this.tcBoxComParity.Items.AddRange(new object[] { "None", "Odd", "Even" });
             this.tcBoxComParity.Text = "None";
-            this.tcReveiveTime.Items.AddRange(new object[] { "20", "45", "100", "200" });
-            this.tcReveiveTime.Text = "45";
+            this.tcReceiveTime.Items.AddRange(new object[] { "20", "45", "100", "200" });
+            this.tcReceiveTime.Text = "45";
             this.tButtonOpenCom.Text = "打开串口";
             this.tButtonOpenCom.Click += new System.EventHandler(this.tButtonOpenCom_Click);
             this.tButtonRefreshCom.Text = "刷新串口";
@@ -290,8 +290,8 @@ namespace ZenriVia
             this.txTableLayoutPanel3.Controls.Add(this.tcBoxStopBits, 1, 3);
             this.txTableLayoutPanel3.Controls.Add(this.label5, 0, 4);
             this.txTableLayoutPanel3.Controls.Add(this.tcBoxComParity, 1, 4);
-            this.txTableLayoutPanel3.Controls.Add(this.RevieveTime, 0, 5);
-            this.txTableLayoutPanel3.Controls.Add(this.tcReveiveTime, 1, 5);
+            this.txTableLayoutPanel3.Controls.Add(this.ReceiveTime, 0, 5);
+            this.txTableLayoutPanel3.Controls.Add(this.tcReceiveTime, 1, 5);
             this.txTableLayoutPanel3.Controls.Add(this.tButtonOpenCom, 0, 6);
             this.txTableLayoutPanel3.Controls.Add(this.tButtonRefreshCom, 1, 6);
             this.txTableLayoutPanel3.Controls.Add(this.tRadioComOpenStatus, 0, 7);

@@ -161,8 +161,8 @@ namespace ZenriVia
             }
         }
         /// <summary>
-        /// Same scheme as HisCSVFileWriter for the daily cell-voltage file. It has its own cache1
-        /// and showMsg1, so a lock on one file does not hold back the others.
+        /// Same scheme as HisCSVFileWriter for the daily cell-voltage file. It has its own cacheVoltage
+        /// and showMsgVoltage, so a lock on one file does not hold back the others.
         /// </summary>
         void HisCSVFileWriterVoltage(List<string> data)
         {
@@ -188,18 +188,18 @@ namespace ZenriVia
                         wr = new CsvFileWriter(sw);
                         wr.WriteRow(topRowData);
                     }
-                    this.cache1.RemoveAll(row => row.SequenceEqual(topRowData));
+                    this.cacheVoltage.RemoveAll(row => row.SequenceEqual(topRowData));
                 }
                 catch (Exception e)
                 {
-                    if (this.showMsg1 == false)
+                    if (this.showMsgVoltage == false)
                     {
                         MessageBox.Show(this.tranlate_str("历史数据文件夹（Data/BmsInfo）下数据文件被外部程序占用，请关闭该程序!") + "\r\n" +
                             this.tranlate_str("注意：") + "\r\n" +
                             this.tranlate_str("1.CSV文件可以用Notepad++同步打开，不影响程序；")+ "\r\n" +
                             this.tranlate_str("2.使用excel工具会导致文件锁定不能写入,请复制再打开。"));
-                        this.cache1.Add(topRowData);
-                        this.showMsg1 = true;
+                        this.cacheVoltage.Add(topRowData);
+                        this.showMsgVoltage = true;
                     }
                 }
             }
@@ -209,19 +209,19 @@ namespace ZenriVia
                 using (System.IO.StreamWriter sw = new System.IO.StreamWriter(fs, Encoding.Default))
                 {
                     wr = new CsvFileWriter(sw);
-                    foreach (List<string> d in this.cache1)
+                    foreach (List<string> d in this.cacheVoltage)
                     {
                         wr.WriteRow(d);
                     }
                     wr.WriteRow(data);
-                    this.cache1.Clear();
-                    this.showMsg1 = false;
+                    this.cacheVoltage.Clear();
+                    this.showMsgVoltage = false;
                 }
             }
             catch (Exception ex)
             {
-                this.cache1.Add(data);
-                if (this.showMsg1 == false && this.cache1.Count / 10 > 0)
+                this.cacheVoltage.Add(data);
+                if (this.showMsgVoltage == false && this.cacheVoltage.Count / 10 > 0)
                 {
                     Task msg = new Task(() => {
                         MessageBox.Show(this.tranlate_str("历史数据文件夹（Data/BmsInfo）下数据文件被外部程序占用，请关闭该程序!")+ "\r\n" +this.tranlate_str("注意：")+ "\r\n" + 
@@ -229,12 +229,12 @@ namespace ZenriVia
                             this.tranlate_str("2.使用excel工具会导致文件锁定不能写入,请复制再打开。"));
                     });
                     msg.Start();
-                    this.showMsg1 = true;
+                    this.showMsgVoltage = true;
                 }
             }
         }
         /// <summary>
-        /// Same scheme for the daily temperature file, using cache2 and showMsg2. The column count
+        /// Same scheme for the daily temperature file, using cacheTemp and showMsgTemp. The column count
         /// is taken from txTextBox12.
         /// </summary>
         void HisCSVFileWriterTemp(List<string> data)
@@ -261,18 +261,18 @@ namespace ZenriVia
                         wr = new CsvFileWriter(sw);
                         wr.WriteRow(topRowData);
                     }
-                    this.cache2.RemoveAll(row => row.SequenceEqual(topRowData));
+                    this.cacheTemp.RemoveAll(row => row.SequenceEqual(topRowData));
                 }
                 catch (Exception e)
                 {
-                    if (this.showMsg2 == false)
+                    if (this.showMsgTemp == false)
                     {
                         MessageBox.Show(this.tranlate_str("历史数据文件夹（Data/BmsInfo）下数据文件被外部程序占用，请关闭该程序!") + "\r\n" +
                             this.tranlate_str("注意：") + "\r\n" +
                             this.tranlate_str("1.CSV文件可以用Notepad++同步打开，不影响程序；")+ "\r\n" +
                             this.tranlate_str("2.使用excel工具会导致文件锁定不能写入,请复制再打开。"));
-                        this.cache2.Add(topRowData);
-                        this.showMsg2 = true;
+                        this.cacheTemp.Add(topRowData);
+                        this.showMsgTemp = true;
                     }
                 }
             }
@@ -282,19 +282,19 @@ namespace ZenriVia
                 using (System.IO.StreamWriter sw = new System.IO.StreamWriter(fs, Encoding.Default))
                 {
                     wr = new CsvFileWriter(sw);
-                    foreach (List<string> d in this.cache2)
+                    foreach (List<string> d in this.cacheTemp)
                     {
                         wr.WriteRow(d);
                     }
                     wr.WriteRow(data);
-                    this.cache2.Clear();
-                    this.showMsg2 = false;
+                    this.cacheTemp.Clear();
+                    this.showMsgTemp = false;
                 }
             }
             catch (Exception ex)
             {
-                this.cache2.Add(data);
-                if (this.showMsg2 == false && this.cache2.Count / 10 > 0)
+                this.cacheTemp.Add(data);
+                if (this.showMsgTemp == false && this.cacheTemp.Count / 10 > 0)
                 {
                     Task msg = new Task(() => {
                         MessageBox.Show(this.tranlate_str("历史数据文件夹（Data/BmsInfo）下数据文件被外部程序占用，请关闭该程序!")+ "\r\n" +this.tranlate_str("注意：")+ "\r\n" + 
@@ -302,7 +302,7 @@ namespace ZenriVia
                             this.tranlate_str("2.使用excel工具会导致文件锁定不能写入,请复制再打开。"));
                     });
                     msg.Start();
-                    this.showMsg2 = true;
+                    this.showMsgTemp = true;
                 }
             }
         }

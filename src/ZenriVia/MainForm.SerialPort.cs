@@ -103,7 +103,7 @@ namespace ZenriVia
 
             // Also runs after an out-of-range or failed parse, so the next request is never held
             // back by this reply.
-            g_recive_flag = 0;
+            g_receive_flag = 0;
         }
 
         /// <summary>
@@ -239,13 +239,13 @@ namespace ZenriVia
             {
 
             }
-            g_recive_flag = 0;
+            g_receive_flag = 0;
         }
         /// <summary>
         /// 显示电池箱体温度  环境温度   
         /// </summary>
         /// <param name="data"></param>
-        private void AmbientTemperaturShow(ushort[] data)
+        private void AmbientTemperatureShow(ushort[] data)
         {
             try
             {
@@ -271,11 +271,11 @@ namespace ZenriVia
 
             }
 
-            g_recive_flag = 0;
+            g_receive_flag = 0;
         }
 
         //添加板温并排序
-        private void BoartdTemperatureShow(ushort[] data)
+        private void BoardTemperatureShow(ushort[] data)
         {
             if ((data == null) || (data.Length == 0))
             {
@@ -292,7 +292,7 @@ namespace ZenriVia
                 bMSData.BoardTemperature[i].Number = i + 1;
                 bMSData.BoardTemperature[i].IValue = data[i] - 50;
             }
-            g_recive_flag = 0;
+            g_receive_flag = 0;
         }
         #endregion
 
@@ -311,26 +311,26 @@ namespace ZenriVia
             // The reply's meaning is chosen by the address being read. In most ranges, an address
             // whose offset from the range start leaves remainder 2 when divided by three skips a
             // branch and falls through to the next test. In this branch a raw 75 shows as 25.
-            if ((28691 <= g_staradrress && g_staradrress <= 28761 && (g_staradrress - 28691) % 3 != 2) || (28808 <= g_staradrress && g_staradrress <= 28833 && (g_staradrress - 28808) % 3 != 2) ||
-                (28868 <= g_staradrress && g_staradrress <= 28872 && (g_staradrress - 28868) % 3 != 2) || g_staradrress == 31112 || (28883 <= g_staradrress && g_staradrress <= 28890 && (g_staradrress - 28883) % 3 != 2))
+            if ((28691 <= g_startaddress && g_startaddress <= 28761 && (g_startaddress - 28691) % 3 != 2) || (28808 <= g_startaddress && g_startaddress <= 28833 && (g_startaddress - 28808) % 3 != 2) ||
+                (28868 <= g_startaddress && g_startaddress <= 28872 && (g_startaddress - 28868) % 3 != 2) || g_startaddress == 31112 || (28883 <= g_startaddress && g_startaddress <= 28890 && (g_startaddress - 28883) % 3 != 2))
             {
                 int temp = data[0] - 50;
                 txTextBox2.Text = temp.ToString();
             }
-            else if ((28673 <= g_staradrress && g_staradrress <= 28689 && (g_staradrress - 28673) % 3 != 2) ||
-                (28763 <= g_staradrress && g_staradrress <= 28779 && (g_staradrress - 28763) % 3 != 2) ||
-                (28799 <= g_staradrress && g_staradrress <= 28806 && (g_staradrress - 28799) % 3 != 2) ||
-                (28862 <= g_staradrress && g_staradrress <= 28866 && (g_staradrress - 28862) % 3 != 2) ||
-                g_staradrress == 30727 || g_staradrress == 30729 || g_staradrress == 30731 || g_staradrress == 31109 ||
-                g_staradrress == 31111 || g_staradrress == 7 || g_staradrress == 8 || g_staradrress == 30736 || g_staradrress == 30737)
+            else if ((28673 <= g_startaddress && g_startaddress <= 28689 && (g_startaddress - 28673) % 3 != 2) ||
+                (28763 <= g_startaddress && g_startaddress <= 28779 && (g_startaddress - 28763) % 3 != 2) ||
+                (28799 <= g_startaddress && g_startaddress <= 28806 && (g_startaddress - 28799) % 3 != 2) ||
+                (28862 <= g_startaddress && g_startaddress <= 28866 && (g_startaddress - 28862) % 3 != 2) ||
+                g_startaddress == 30727 || g_startaddress == 30729 || g_startaddress == 30731 || g_startaddress == 31109 ||
+                g_startaddress == 31111 || g_startaddress == 7 || g_startaddress == 8 || g_startaddress == 30736 || g_startaddress == 30737)
             {
                 // Tenths: a raw 123 shows as 12.3.
                 decimal temp = Convert.ToDecimal(data[0]) / 10;
                 txTextBox2.Text = temp.ToString();
             }
-            else if ((28781 <= g_staradrress && g_staradrress <= 28797 && (g_staradrress - 28781) % 3 != 2) ||
-                g_staradrress == 30728 || g_staradrress == 30730 || g_staradrress == 30732 || g_staradrress == 30983 ||
-                g_staradrress == 28874 || g_staradrress == 28875 || g_staradrress == 28929)
+            else if ((28781 <= g_startaddress && g_startaddress <= 28797 && (g_startaddress - 28781) % 3 != 2) ||
+                g_startaddress == 30728 || g_startaddress == 30730 || g_startaddress == 30732 || g_startaddress == 30983 ||
+                g_startaddress == 28874 || g_startaddress == 28875 || g_startaddress == 28929)
             {
                 // Tenths with an offset of 1000: a raw 10123 shows as 12.3 and 9877 as -12.3.
                 decimal temp = Convert.ToDecimal(data[0]) / 10 - 1000;
@@ -432,7 +432,7 @@ namespace ZenriVia
                     // A code of 0 or 0xFF marks the end of the list.
                     if (temp == 0xff || temp == 0)
                     {
-                        g_recive_flag = 0;
+                        g_receive_flag = 0;
                         break;
                     }
                     int level = data[i] & 0xff;
@@ -487,7 +487,7 @@ namespace ZenriVia
                             this.dataGridViewEx2.Rows.Add(new object[] {
                             name,
                             protocol.FaultLevel[level],
-                            protocol.Devicetype[devtype],
+                            protocol.DeviceType[devtype],
                             "0",
                             devcsc,
                             val
@@ -519,7 +519,7 @@ namespace ZenriVia
                     i = i + 3;
                 }
 
-                g_recive_flag = 0;
+                g_receive_flag = 0;
             }
             catch
             {
@@ -547,9 +547,9 @@ namespace ZenriVia
             // because upgrade frames do not follow that layout.
             if (e.Data[0] == 'E' || (e.Data.Length > 1 && e.Data[1] == 'E')) //上一帧数据接收错误，再次发送
             {
-                timer2flag = 0;      //收到错误帧 计数器清零
+                timer3flag = 0;      //收到错误帧 计数器清零
                 timeout = 0;
-                ReSendUpgrateDate();
+                ReSendUpgradeData();
 
                 Array.Clear(e.Data, 0, e.Data.Length);
                 return;
@@ -560,8 +560,8 @@ namespace ZenriVia
             if ((e.Data[0] == 'u' || (e.Data.Length > 1 && e.Data[1] == 'u') || (e.Data.Length > 2 && e.Data[2] == 'u')) && this.txButton11.Enabled == false)  //下位机检测上位机软件在升级中
             {
 
-                Recive_Upgrade_Command();
-                Send_Upgrade_Date();    //发升级请求回复帧
+                Receive_Upgrade_Command();
+                Send_Upgrade_Data();    //发升级请求回复帧
 
                 if (m_update_step == 2)  //出现升级后，第一帧数据未发出，消息错乱，进行软件重启
                 {
@@ -573,10 +573,10 @@ namespace ZenriVia
             //升级数据进行判断
             if (e.Data[0] == '*' || (e.Data.Length > 1 && e.Data[1] == '*') || (e.Data.Length > 2 && e.Data[2] == '*'))
             {
-                timer2flag = 0;     //收到正确帧 计数器清零
+                timer3flag = 0;     //收到正确帧 计数器清零
                 timeout = 0;
 
-                SendUpgrateDate();
+                SendUpgradeData();
 
                 Array.Clear(e.Data, 0, e.Data.Length);
                 m_update_step = 2;
@@ -592,14 +592,14 @@ namespace ZenriVia
                 this.Invoke(new MethodInvoker(() => this.txTextBoxLog.AppendText(tranlate_str("数据接收出错！"))));
 
                 Array.Clear(e.Data, 0, e.Data.Length);
-                g_recive_flag = 0;
+                g_receive_flag = 0;
                 return;
             }
             // Function 0x14 replies go to the file log and never reach the register parser.
             if (e.Data[1] == 0x14)
             {
-                this.Invoke(new MethodInvoker(() => FileLogRecive(e.Data)));
-                g_recive_flag = 0;
+                this.Invoke(new MethodInvoker(() => FileLogReceive(e.Data)));
+                g_receive_flag = 0;
                 return;
             }
             //解析数据
@@ -609,27 +609,27 @@ namespace ZenriVia
                 return;
             }
             // A reply whose function code differs from the pending request is ignored without
-            // resetting g_recive_flag.
+            // resetting g_receive_flag.
             if (protocol.Request.Code != response.Code)
             {
                 return;
             }
-            // This check is separate from the switch below. If g_staradrress equals one of the
+            // This check is separate from the switch below. If g_startaddress equals one of the
             // case addresses, both the parameter display and the case handler run.
-            if (protocol.Request.RegAddress == g_staradrress)
+            if (protocol.Request.RegAddress == g_startaddress)
             {
                 // These four addresses return 100-register curves. 29584 and 29594 return
                 // 10-register efficiency curves. The boxes and the list are filled on the UI thread.
                 this.Invoke(new MethodInvoker(() =>
                 {
-                    if (g_staradrress == 29184 || g_staradrress == 29284 || g_staradrress == 29384 || g_staradrress == 29484)
+                    if (g_startaddress == 29184 || g_startaddress == 29284 || g_startaddress == 29384 || g_startaddress == 29484)
                     {
 
 
                         CurveValueShow(response.Data);
 
                     }
-                    else if (g_staradrress == 29584 || g_staradrress == 29594)
+                    else if (g_startaddress == 29584 || g_startaddress == 29594)
                     {
                         ChargeDischargeEfficiencyCurveShow(response.Data);
                     }
@@ -664,17 +664,17 @@ namespace ZenriVia
                     break;
                 case 0x3000:
                     // Board temperatures are only stored for version type "77".
-                    if (vesiontype == "77")
+                    if (versiontype == "77")
                     {
-                        BoartdTemperatureShow(response.Data);
+                        BoardTemperatureShow(response.Data);
                     }
                     break;
                 case 0x4000:
                     // Ambient temperatures are kept for the radioButton2 layout or version type
                     // "77".
-                    if (this.radioButton2.Checked || this.vesiontype == "77")
+                    if (this.radioButton2.Checked || this.versiontype == "77")
                     {
-                        AmbientTemperaturShow(response.Data);
+                        AmbientTemperatureShow(response.Data);
                         autoResetEvent.Set();
                     }
                     break;
@@ -690,15 +690,15 @@ namespace ZenriVia
                             }
                             // After a display the counter goes to 0 and then to 1. The next
                             // display therefore comes on the third following 0x200 reply.
-                            if (fault_upgtade_count == 3)   //实时故障三帧一读
+                            if (fault_update_count == 3)   //实时故障三帧一读
                             {
                                 // The grid is rebuilt on the UI thread, like the other grids.
                                 this.Invoke(new MethodInvoker(() => BmsRealtimeFaultShow(response.Data)));
                                 autoResetEvent.Set();
-                                fault_upgtade_count = 0;
+                                fault_update_count = 0;
                             }
-                            fault_upgtade_count++;
-                            g_recive_flag = 0;
+                            fault_update_count++;
+                            g_receive_flag = 0;
                         }
                         catch
                         {
@@ -796,7 +796,7 @@ namespace ZenriVia
                 record.StopBits = this.tcBoxStopBits.Text;
                 record.Parity = this.tcBoxComParity.Text;
                 // This parse is outside the try, so the receive time must be numeric.
-                serialPort.getRecieveTime(Convert.ToInt32(this.tcReveiveTime.Text));
+                serialPort.SetReceiveTime(Convert.ToInt32(this.tcReceiveTime.Text));
                     if (!string.IsNullOrEmpty(record.PortName))
                     {
                         serialPort.PortName =record.PortName;
@@ -869,7 +869,7 @@ namespace ZenriVia
                 PrintLog(tranlate_str("发送"), bytes);
             }));
         }
-        private void WriteDateWrong()
+        private void WriteDataWrong()
         {
             // Resets the communication state the same way as stopping by hand, and also resets the
             // port status and counters.
@@ -942,7 +942,7 @@ namespace ZenriVia
                 WriteProtocolTaskMethodCTS = new CancellationTokenSource();
                 // The token is also passed to Task. If it is cancelled before Start, the method
                 // never runs.
-                WriteProtocolTaskMethodTask = new Task(() => WriteFirmwareTaskMethod(WriteProtocolTaskMethodCTS.Token), WriteProtocolTaskMethodCTS.Token);
+                WriteProtocolTaskMethodTask = new Task(() => WriteProtocolTaskMethod(WriteProtocolTaskMethodCTS.Token), WriteProtocolTaskMethodCTS.Token);
                 WriteProtocolTaskMethodTask.Start();
 
                 StartCommunicationSign = true;

@@ -23,7 +23,7 @@ namespace ZenriVia
         private string g_ver= "$Revision: 24209 $";
         private int SerialPortTX = 0;
         private int SerialPortRX = 0;
-        private int g_recive_flag=0;
+        private int g_receive_flag=0;
         private BMSData bMSData = new BMSData();
         private string ConfigurationFile = "Configuration.json";
         private BMSProtocol protocol = new BMSProtocol(1);
@@ -31,9 +31,9 @@ namespace ZenriVia
         private string HistoricalVolDir = "./Data/Voltage/";
         private string HistoricalTempDir = "./Data/Temp/";
         private DateTime DateTimeStart= new DateTime();
-        private string vesiontype = " " ;
+        private string versiontype = " " ;
         private int FaultWriteFinishFlag = 0;
-        private int fault_upgtade_count=0;
+        private int fault_update_count=0;
 
         private bool SerialPortIsOpen = false;
         private bool StartCommunicationSign = false;
@@ -41,35 +41,35 @@ namespace ZenriVia
         CancellationTokenSource WriteProtocolTaskMethodCTS;
         Task WriteProtocolTaskMethodTask;
         private int count = 1; 
-        private int logfilecount = 0;
+        private int logreceivecount = 0;
         private int logsendcount = 0;
 
         private int s_num = 3;
-        private ushort g_staradrress;
+        private ushort g_startaddress;
         private ushort g_value;
-        private ushort g_sendfalg = 0;
+        private ushort g_sendflag = 0;
         private ushort[] time = new ushort[6];
         private ushort[] CurveValue = new ushort[100];
         private ushort VoltageCount;
         private ushort TemperatureCount;
         string LogFilePath;
         int LogFileCount = 0;
-        private ushort timer2flag = 0;
+        private ushort timer3flag = 0;
         private ushort m_update_step = 0;
-        private ushort g_upgrate_reset_flag = 0;
+        private ushort g_upgrade_reset_flag = 0;
         private ushort g_recount = 0;
         private string ReSendstr = null;
         StreamReader reader;
-        string resetstr;
+        string sendstr;
         private ushort timeout = 0;
         List<List<string>> cache = new List<List<string>>();
         bool showMsg = false;
 
-        List<List<string>> cache1 = new List<List<string>>();
-        bool showMsg1 = false;
+        List<List<string>> cacheVoltage = new List<List<string>>();
+        bool showMsgVoltage = false;
 
-        List<List<string>> cache2 = new List<List<string>>();
-        bool showMsg2 = false;
+        List<List<string>> cacheTemp = new List<List<string>>();
+        bool showMsgTemp = false;
 
         private string language_state;
 
@@ -254,8 +254,8 @@ namespace ZenriVia
         private System.Windows.Forms.TreeView treeView2;
         private TX.Framework.WindowUI.Controls.TXButton txButton12;
         private System.Windows.Forms.Timer timer3;
-        private TX.Framework.WindowUI.Controls.TXComboBox tcReveiveTime;
-        private System.Windows.Forms.Label RevieveTime;
+        private TX.Framework.WindowUI.Controls.TXComboBox tcReceiveTime;
+        private System.Windows.Forms.Label ReceiveTime;
         private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn1;
         private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn2;
         private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn3;
@@ -273,7 +273,7 @@ namespace ZenriVia
             InitializeComponent();
             UpdatePortNameToControl();
             SerialPortInit();
-            serialPort.getRecieveTime(45);
+            serialPort.SetReceiveTime(45);
             // CreateDirectory does nothing when the directory already exists. Only the BmsInfo
             // directory is created here.
             if (!File.Exists(HistoricalDataDir))
@@ -383,7 +383,7 @@ namespace ZenriVia
                 this.tcBoxComParity.Enabled = true;
                 this.tcBoxStopBits.Enabled = true;
                 this.tButtonRefreshCom.Enabled = true;
-                this.tcReveiveTime.Enabled = true;
+                this.tcReceiveTime.Enabled = true;
                 this.tRadioComOpenStatus.Checked = false;
                 toolStripStatusLabelTX.Text = string.Format(""+0);
                 toolStripStatusLabelRX.Text = string.Format(""+0);
@@ -398,7 +398,7 @@ namespace ZenriVia
                 this.tButtonRefreshCom.Enabled = false;
                 this.tcBoxComParity.Enabled = false;
                 this.tcBoxStopBits.Enabled = false;
-                this.tcReveiveTime.Enabled = false;
+                this.tcReceiveTime.Enabled = false;
                 this.tRadioComOpenStatus.Checked = true;
             }
         }
@@ -449,12 +449,12 @@ namespace ZenriVia
                     // The field names no longer match on these versions. For 81 the
                     // discharge-current box shows relay 4. For 77 the charge box shows relay 4 and
                     // the discharge box shows relay 2, as labelled by BMSUpdateGraphicalInterface.
-                    if (vesiontype == "81")
+                    if (versiontype == "81")
                     {
                         txTextBoxRelay2State.Text = bms.Relay5State;
                         txTextBoxMaxDischargingCurrent.Text = bms.Relay4State;
                     }
-                    else if(vesiontype == "77")
+                    else if(versiontype == "77")
                     {
                         txTextBoxMaxChargingCurrent.Text = bms.Relay4State;
                         txTextBoxMaxDischargingCurrent.Text = bms.Relay2State;
@@ -503,17 +503,17 @@ namespace ZenriVia
                 // only for the listed version types, and every entry ends with a comma.
                 string tranbuf = tranlate_str("主")+" " + bms.Relay1State + ",";
                 
-                if ((vesiontype == "42") || (vesiontype == "44") || (vesiontype == "51") || (vesiontype == "52") || (vesiontype == "58")
-                     || (vesiontype == "59") || (vesiontype == "77"))
+                if ((versiontype == "42") || (versiontype == "44") || (versiontype == "51") || (versiontype == "52") || (versiontype == "58")
+                     || (versiontype == "59") || (versiontype == "77"))
                 {
                     tranbuf = tranbuf + tranlate_str("加热") + " " + bms.Relay2State + ",";
                 }
 
-                if ((vesiontype == "43") || (vesiontype == "45") || (vesiontype == "70") || (vesiontype == "77"))
+                if ((versiontype == "43") || (versiontype == "45") || (versiontype == "70") || (versiontype == "77"))
                 {
                     tranbuf = tranbuf + tranlate_str("回馈") + " " + bms.Relay3State + ",";
                 }
-                if(vesiontype == "81")
+                if(versiontype == "81")
                 {
                     tranbuf = tranbuf + tranlate_str("预充") + " " + bms.Relay4State + ",";
                  
@@ -558,7 +558,7 @@ namespace ZenriVia
         /// <summary>
         /// Shows the version as high byte, low byte, then data[1]. For example, data[0] = 0x0251
         /// and data[1] = 7 give "2.81.7". The low byte, as a decimal string ("81" here), becomes
-        /// vesiontype, which picks relay labels and layout everywhere else. Needs two registers. A
+        /// versiontype, which picks relay labels and layout everywhere else. Needs two registers. A
         /// one-element array throws inside Invoke, and the empty catch swallows it.
         /// </summary>
         private void BMSVersionShow(ushort[] data)
@@ -573,8 +573,8 @@ namespace ZenriVia
                 {
                     this.txTextBoxVersion.Text = string.Format("{0}.{1}.{2}", (data[0] >> 8) & 0xFF, data[0] & 0xFF, data[1]);
 
-                    vesiontype = (data[0] & 0xFF).ToString();
-                    // This must run after vesiontype is set, because the layout depends on it.
+                    versiontype = (data[0] & 0xFF).ToString();
+                    // This must run after versiontype is set, because the layout depends on it.
                     BMSUpdateGraphicalInterface();
 
                 }));
@@ -586,7 +586,7 @@ namespace ZenriVia
 
         /// <summary>
         /// Chooses which tree and which optional fields are visible for the current radio button
-        /// and vesiontype. On versions 81 and 77 the two current-limit boxes are relabelled as
+        /// and versiontype. On versions 81 and 77 the two current-limit boxes are relabelled as
         /// relay-state boxes. SetBMSOverviewControl fills them to match these labels.
         /// </summary>
         private void BMSUpdateGraphicalInterface()
@@ -596,7 +596,7 @@ namespace ZenriVia
                 treeView1.Show();
                 treeView2.Hide();
                 treeView3.Hide();
-                if (vesiontype == "81")
+                if (versiontype == "81")
                 {
                     label30.Text = tranlate_str("充电继电器状态:");
                     label22.Text = tranlate_str("预充继电器状态:");
@@ -608,7 +608,7 @@ namespace ZenriVia
                     treeView2.Hide();
                     treeView3.Show();
                 }
-                else if(vesiontype == "77")
+                else if(versiontype == "77")
                 {
                     label29.Text = tranlate_str("预充继电器状态：");
                     label22.Text = tranlate_str("加热继电器状态：");
@@ -700,7 +700,7 @@ namespace ZenriVia
                 string str=e.ToString();
             }
             // This sits outside the try, so the flag is cleared even when parsing fails.
-            g_recive_flag = 0;
+            g_receive_flag = 0;
         }
 
         /// <summary>

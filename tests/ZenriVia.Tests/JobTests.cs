@@ -64,7 +64,7 @@ namespace ZenriVia.Tests
             {
                 ui.SetText("tcBoxComBaudRate", "115200");
                 ui.SetText("tcBoxComParity", "Odd");
-                ui.SetText("tcReveiveTime", "60");
+                ui.SetText("tcReceiveTime", "60");
                 ui.Connect(bms);
                 Assert.Equal("串口已打开：" + bms.Path + " (115200,8,1,Odd)", ui.Get<ToolStripStatusLabel>("toolStripStatusLabelport").Text);
                 Assert.False(ui.Get<Control>("tcBoxComName").Enabled);
@@ -197,7 +197,7 @@ namespace ZenriVia.Tests
                 ui.SetText("txTextBox2", "-20");
                 ui.Click("txButton1");
                 Assert.Equal((ushort)30, ui.Get<ushort>("g_value"));
-                Assert.True(ui.WaitFor(() => ui.Get<ushort>("g_sendfalg") == 0));
+                Assert.True(ui.WaitFor(() => ui.Get<ushort>("g_sendflag") == 0));
                 ui.Click("txButton3");
                 SelectNode(ui, "treeView1", 0x7013);
                 ui.Click("txButton2");
@@ -225,7 +225,7 @@ namespace ZenriVia.Tests
                 ui.SetText("txTextBox5", "2031");
                 int[] set = boxes.Select(b => int.Parse(ui.Text(b))).ToArray();
                 ui.Click("txButton4");
-                Assert.True(ui.WaitFor(() => ui.Get<ushort>("g_sendfalg") == 0));
+                Assert.True(ui.WaitFor(() => ui.Get<ushort>("g_sendflag") == 0));
                 foreach (string box in boxes)
                     ui.SetText(box, "");
                 ui.Click("txButton5");
@@ -249,7 +249,7 @@ namespace ZenriVia.Tests
                 ui.Click("txButton8");
                 Assert.Equal(20, List(ui).Items.Count);
                 Assert.Equal("1000,1010,1020,1030,1040,", List(ui).Items[0]);
-                Assert.True(ui.WaitFor(() => ui.Get<ushort>("g_sendfalg") == 0));
+                Assert.True(ui.WaitFor(() => ui.Get<ushort>("g_sendflag") == 0));
 
                 ui.Click("txButton3");
                 SelectNode(ui, "treeView1", 0x7200);

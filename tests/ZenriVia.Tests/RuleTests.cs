@@ -12,19 +12,19 @@ namespace ZenriVia.Tests
     {
         private static string Show(FormDriver ui, ushort address, ushort raw)
         {
-            ui.Set("g_staradrress", address);
+            ui.Set("g_startaddress", address);
             ui.Call("ThresholdValueOrReThresholdValueShow", new ushort[] { raw });
             return ui.Text("txTextBox2");
         }
 
         private static ushort Write(FormDriver ui, ushort address, string value)
         {
-            ui.Set("g_staradrress", address);
+            ui.Set("g_startaddress", address);
             ui.Set("g_value", (ushort)0);
-            ui.Set("g_sendfalg", (ushort)0);
+            ui.Set("g_sendflag", (ushort)0);
             ui.SetText("txTextBox2", value);
             ui.Click("txButton1");
-            return ui.Get<ushort>("g_sendfalg") == 2 ? ui.Get<ushort>("g_value") : (ushort)0xFFFF;
+            return ui.Get<ushort>("g_sendflag") == 2 ? ui.Get<ushort>("g_value") : (ushort)0xFFFF;
         }
 
         [Fact]
@@ -113,22 +113,22 @@ namespace ZenriVia.Tests
                 string file = Path.Combine(ui.Folder, "log.csv");
                 ui.Set("LogFilePath", file);
                 ui.Set("LogFileCount", 2);
-                ui.Set("g_sendfalg", (ushort)6);
+                ui.Set("g_sendflag", (ushort)6);
                 byte[] fault = { 25, 12, 31, 23, 59, 58, 33, 2, 0, 7, 0, 100 };
                 byte[] system = { 25, 1, 2, 3, 4, 5, 0x20, 1, 2, 0, 0, 0 };
-                ui.Call("FileLogRecive", LogFrame(fault, system, fault, fault, fault, fault, fault, fault, fault, fault));
+                ui.Call("FileLogReceive", LogFrame(fault, system, fault, fault, fault, fault, fault, fault, fault, fault));
                 Assert.Equal(new[] { "2025/12/31-23:59:58,回馈过温,一般故障,0,-,7,50", "2025/1/2-3:4:5,系统事件,-,-,充电机开机唤醒,0,0" }, File.ReadAllLines(file, System.Text.Encoding.GetEncoding("gb2312")));
-                Assert.Equal(0, ui.Get<int>("logfilecount"));
-                Assert.Equal((ushort)0, ui.Get<ushort>("g_sendfalg"));
+                Assert.Equal(0, ui.Get<int>("logreceivecount"));
+                Assert.Equal((ushort)0, ui.Get<ushort>("g_sendflag"));
                 Assert.Equal("导出完成!", ui.Text("label44"));
 
                 File.Delete(file);
                 ui.Set("LogFileCount", 10);
-                ui.Set("g_sendfalg", (ushort)6);
+                ui.Set("g_sendflag", (ushort)6);
                 byte[] unnamedEvent = { 25, 1, 2, 3, 4, 5, 0x20, 1, 11, 0, 0, 0 };
-                ui.Call("FileLogRecive", LogFrame(fault, unnamedEvent));
+                ui.Call("FileLogReceive", LogFrame(fault, unnamedEvent));
                 Assert.Equal(new[] { "2025/12/31-23:59:58,回馈过温,一般故障,0,-,7,50", "2025/1/2-3:4:5,系统事件,-,-,11,0,0", "-,-,-,-,-,-,-" }, File.ReadAllLines(file, System.Text.Encoding.GetEncoding("gb2312")));
-                Assert.Equal((ushort)0, ui.Get<ushort>("g_sendfalg"));
+                Assert.Equal((ushort)0, ui.Get<ushort>("g_sendflag"));
             }
         }
 
@@ -145,11 +145,11 @@ namespace ZenriVia.Tests
                 ui.SetText("txTextBox6", "12");
                 ui.SetText("txTextBox5", "999");
                 ui.Click("txButton4");
-                Assert.Equal((ushort)0, ui.Get<ushort>("g_sendfalg"));
+                Assert.Equal((ushort)0, ui.Get<ushort>("g_sendflag"));
                 ui.SetText("txTextBox5", "2024");
                 ui.Click("txButton4");
-                Assert.Equal((ushort)3, ui.Get<ushort>("g_sendfalg"));
-                ui.Set("g_sendfalg", (ushort)0);
+                Assert.Equal((ushort)3, ui.Get<ushort>("g_sendflag"));
+                ui.Set("g_sendflag", (ushort)0);
 
                 string curve = Path.Combine(ui.Folder, "curve.ini");
                 File.WriteAllText(curve, "SOC:1,2,3");
@@ -157,7 +157,7 @@ namespace ZenriVia.Tests
                 ui.Click("txButton8");
                 File.WriteAllText(curve, "ABC:" + string.Join(",", Enumerable.Range(0, 100)));
                 ui.Click("txButton8");
-                Assert.Equal((ushort)0, ui.Get<ushort>("g_sendfalg"));
+                Assert.Equal((ushort)0, ui.Get<ushort>("g_sendflag"));
                 ui.SetText("txTextBox3", "");
                 ui.Click("txButton8");
                 Assert.Empty(ui.Get<ListBox>("listBox1").Items);
@@ -166,7 +166,7 @@ namespace ZenriVia.Tests
                 ui.Click("txButton9");
                 ui.SetText("txTextBox13", "");
                 ui.Click("txButton11");
-                ui.Set("vesiontype", "77");
+                ui.Set("versiontype", "77");
                 ui.SetText("txTextBox13", Path.Combine(ui.Folder, "fw.81.S19"));
                 ui.Click("txButton11");
                 ui.SetText("txTextBox13", Path.Combine(ui.Folder, "fw.77.S19"));

@@ -40,7 +40,7 @@ namespace ZenriVia.Tests
             Assert.Equal(0, openpty(out master, out slave, buffer, IntPtr.Zero, IntPtr.Zero));
             name = Encoding.ASCII.GetString(buffer, 0, Array.IndexOf(buffer, (byte)0));
             port = new SerialPortUtil(name, SerialPortBaudRates.BaudRate_9600, Parity.None, SerialPortDatabits.EightBits, StopBits.One);
-            port.getRecieveTime(45);
+            port.SetReceiveTime(45);
             port.DataReceived += (sender, e) => { lock (frames) frames.Add(e.Data); };
         }
 
@@ -75,7 +75,7 @@ namespace ZenriVia.Tests
         public void FrameFromTheFarEndArrivesWholeInOneEvent()
         {
             // A gap far below the frame gap, so that a busy machine cannot split the frame.
-            port.getRecieveTime(200);
+            port.SetReceiveTime(200);
             port.OpenPort();
             WriteFarEnd("0123456789");
             Thread.Sleep(10);
