@@ -76,8 +76,7 @@ namespace ZenriVia
         public string[] SystemEvent = new string[] { "", "按键开机唤醒", "充电机开机唤醒", "按键关机", "进入低功耗", "开始加热", "结束加热", 
             "开始散热", "结束散热" ,"开启回馈", "结束回馈"};  //系统事件
         /// <summary>
-        /// The request builders below use literal addresses instead of these constants, so changing
-        /// a constant here does not change any request.
+        /// The request builders below and the reply dispatch in MainForm use these addresses.
         /// </summary>
         public const ushort BMSOverviewRegisterStartAddress = 0x0001;     //BMS概述寄存器起始地址
         public const ushort BMSVersionRegisterStartAddress = 0x0100;     //通信协议版本起始地址
@@ -128,7 +127,7 @@ namespace ZenriVia
                 Request.RegNumber = 20;
             }
             
-            Request.RegAddress = 0x0001U;
+            Request.RegAddress = BMSOverviewRegisterStartAddress;
             Request.Code = 0x03;
             return uModbus.Packet(Request.Address, Request.Code, Request.RegAddress, Request.RegNumber);
         }
@@ -137,7 +136,7 @@ namespace ZenriVia
         {
 
             Request.RegNumber = 0x02U;
-            Request.RegAddress = 0x0100U;
+            Request.RegAddress = BMSVersionRegisterStartAddress;
             Request.Code = 0x03;
             return uModbus.Packet(Request.Address, Request.Code, Request.RegAddress, Request.RegNumber);
         }
@@ -145,7 +144,7 @@ namespace ZenriVia
         public byte[] RequestBatteryVoltage(ushort count)
         {
             Request.RegNumber = count;
-            Request.RegAddress = 0x1000U;
+            Request.RegAddress = BatteryVoltageRegisterStartAddress;
             Request.Code = 0x03;
             return uModbus.Packet(Request.Address, Request.Code, Request.RegAddress, Request.RegNumber);
         }
@@ -153,7 +152,7 @@ namespace ZenriVia
         public byte[] RequestBatteryTemperature(ushort count)
         {
             Request.RegNumber = count;
-            Request.RegAddress = 0x2000U;
+            Request.RegAddress = BatteryTemperatureRegisterStartAddress;
             Request.Code = 0x03;
             return uModbus.Packet(Request.Address, Request.Code, Request.RegAddress, Request.RegNumber);
         }
@@ -162,7 +161,7 @@ namespace ZenriVia
         public byte[] RequestAmbientTemperature()    
         {
             Request.RegNumber = 0x02U;
-            Request.RegAddress = 0x4000U;
+            Request.RegAddress = AmbientTemperatureRegisterStartAddress;
             Request.Code = 0x03;
             return uModbus.Packet(Request.Address, Request.Code, Request.RegAddress, Request.RegNumber);
         }
@@ -170,7 +169,7 @@ namespace ZenriVia
         public byte[] RequestBoardTemperature()     
         {
             Request.RegNumber = 0x02U;
-            Request.RegAddress = 0x3000U;
+            Request.RegAddress = BoardTemperatureRegisterStartAddress;
             Request.Code = 0x03;
             return uModbus.Packet(Request.Address, Request.Code, Request.RegAddress, Request.RegNumber);
         }
@@ -179,7 +178,7 @@ namespace ZenriVia
         {
             // 0x3C is 60 registers, so the reply carries 120 data bytes.
             Request.RegNumber = 0x003CU;//3C
-            Request.RegAddress = 0x0200U;
+            Request.RegAddress = BMSAlarmAndFaultRegisterStartAddress;
             Request.Code = 0x03;
             return uModbus.Packet(Request.Address, Request.Code, Request.RegAddress, Request.RegNumber);
         }
@@ -212,7 +211,7 @@ namespace ZenriVia
             // Function 0x10 writes one register. The value goes high byte first, so 0x1234 is sent
             // as 0x12, 0x34.
             RequestWrite.RegNumber = 0x0001U;
-            RequestWrite.RegAddress = (ushort)RegisterStartAddress;
+            RequestWrite.RegAddress = RegisterStartAddress;
             RequestWrite.Code = 0x10;
             RequestWrite.Bytes = new byte[2];
             RequestWrite.Bytes[0] = (byte)((data >> 8) & 0xFF);   //数据高字节
@@ -227,7 +226,7 @@ namespace ZenriVia
             // data must hold at least six values, in the order year, month, day, hour, minute,
             // second. Six registers at 2 bytes each make 12 bytes.
             RequestWrite.RegNumber = 0x0006U;
-            RequestWrite.RegAddress = (ushort)0x7900U;
+            RequestWrite.RegAddress = BMSTimeStartAddress;
             RequestWrite.Code = 0x10;
             RequestWrite.ByteLength = 12;
             RequestWrite.Bytes = new byte[12];
@@ -250,7 +249,7 @@ namespace ZenriVia
         public byte[] BmsTimeCheck()
         {
             Request.RegNumber = 0x0006U;
-            Request.RegAddress = 0x7900U;
+            Request.RegAddress = BMSTimeStartAddress;
             Request.Code = 0x03;
             return uModbus.Packet(Request.Address, Request.Code, Request.RegAddress, Request.RegNumber);
         }
@@ -297,7 +296,7 @@ namespace ZenriVia
             // Writes the value 1 to 0x790C, which is 12 registers past the clock base 0x7900 and
             // past the six clock registers.
             RequestWrite.RegNumber = 0x01U;
-            RequestWrite.RegAddress = (ushort)0x790CU;
+            RequestWrite.RegAddress = UpgradeRegisterStartAddress;
             RequestWrite.Code = 0x10;
             RequestWrite.Bytes = new byte[2];
             RequestWrite.Bytes[0] = 0x00;    //数据高字节

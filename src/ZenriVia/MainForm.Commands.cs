@@ -455,7 +455,6 @@ namespace ZenriVia
 
         private void txButton1_Click(object sender, EventArgs e)
         {
-            decimal value= new decimal(0);
             // These addresses are refused as read-only. 0x7200 is also the first curve address set
             // by txButton8_Click.
             if (g_startaddress== 0x7200 || g_startaddress == 0x7264|| g_startaddress == 0x72C8 || g_startaddress == 0x732C || g_startaddress == 0x7390 || g_startaddress == 0x739A)
@@ -485,7 +484,6 @@ namespace ZenriVia
                         return;
                     }
                     g_value = (ushort)(val + 50);
-                    value = g_value;
                 }
                 //计数 0.1
                 else if ((g_startaddress >= 0x7001 && g_startaddress <= 0x7011 && (g_startaddress - 0x7001) % 3 != 2)
@@ -503,7 +501,6 @@ namespace ZenriVia
                         return;
                     }
                     g_value =(ushort)( val * 10);
-                    value = g_value;
                 }
                 //计数 0.1 偏移 -1000
                 else if ((g_startaddress >= 0x706D && g_startaddress <= 0x707D && (g_startaddress - 0x706D) % 3 != 2)
@@ -518,7 +515,6 @@ namespace ZenriVia
                         return;
                     }
                     g_value = (ushort)((val + 1000) * 10);
-                    value = g_value;
                 }
                 //计数 1
                 else 
@@ -588,8 +584,7 @@ namespace ZenriVia
             {
                 this.txTextBox3.Text = openFileDialog1.FileName;
                 // EndsWith here is case-sensitive, so a name ending in ".INI" is rejected.
-                bool isINI =openFileDialog1.FileName.EndsWith(".ini");
-                if (isINI != true)
+                if (!openFileDialog1.FileName.EndsWith(".ini"))
                 {
                     MessageBox.Show(tranlate_str("文件类型错误"));
                     this.txTextBox3.Text = null;
@@ -900,8 +895,7 @@ namespace ZenriVia
             {
                 this.txTextBox13.Text = openFileDialog2.FileName;
                 // Case-sensitive, as in txButton7_Click.
-                bool isin = openFileDialog2.FileName.EndsWith(".S19");
-                if (isin != true)
+                if (!openFileDialog2.FileName.EndsWith(".S19"))
                 {
                     MessageBox.Show(tranlate_str("文件类型错误"));
                     this.txTextBox13.Text = null;
@@ -963,7 +957,7 @@ namespace ZenriVia
                 try
                 {
                     // An empty file is reported, but the transfer still starts.
-                    string str = System.IO.File.ReadAllText(file) as string;
+                    string str = System.IO.File.ReadAllText(file);
                     if (str == "")
                     {
                         MessageBox.Show(tranlate_str("无效文件"));

@@ -45,9 +45,9 @@ namespace ZenriVia
                 // Max and min are seeded from the first cell, so cell 1 is reported when all
                 // values are equal. The strict comparisons keep the first cell on ties. A raw
                 // 33000 scales to 3.3.
-                float FValuem_Max_btemp = (data[0]) * 0.0001f;//计算最大值
+                float maxVoltage = (data[0]) * 0.0001f;//计算最大值
                 int pointMinVoltage = 0;
-                float FValuem_MIN_btemp = (data[0]) * 0.0001f;//计算最小值
+                float minVoltage = (data[0]) * 0.0001f;//计算最小值
 
                 // The reply must hold at least VoltageCount registers. A shorter one throws into
                 // the catch and no display happens.
@@ -59,15 +59,15 @@ namespace ZenriVia
                     bMSData.BatteryVoltage[i].Number = i + 1;
                     bMSData.BatteryVoltage[i].FValue = (data[i]) * 0.0001f;
 
-                    if (FValuem_Max_btemp < bMSData.BatteryVoltage[i].FValue)
+                    if (maxVoltage < bMSData.BatteryVoltage[i].FValue)
                     {
-                        FValuem_Max_btemp = bMSData.BatteryVoltage[i].FValue;
+                        maxVoltage = bMSData.BatteryVoltage[i].FValue;
                         pointMaxVoltage = i;
                     }
 
-                    if (FValuem_MIN_btemp > bMSData.BatteryVoltage[i].FValue)
+                    if (minVoltage > bMSData.BatteryVoltage[i].FValue)
                     {
-                        FValuem_MIN_btemp = bMSData.BatteryVoltage[i].FValue;
+                        minVoltage = bMSData.BatteryVoltage[i].FValue;
                         pointMinVoltage = i;
                     }
 
@@ -77,14 +77,14 @@ namespace ZenriVia
                 bMSData.MaxBatteryVoltage = new BatteryData();
                 bMSData.MaxBatteryVoltage.CSCNum = 0;
                 bMSData.MaxBatteryVoltage.Number = pointMaxVoltage + 1;
-                bMSData.MaxBatteryVoltage.FValue = FValuem_Max_btemp;
+                bMSData.MaxBatteryVoltage.FValue = maxVoltage;
 
             
 
                 bMSData.MinBatteryVoltage = new BatteryData();
                 bMSData.MinBatteryVoltage.CSCNum = 0;
                 bMSData.MinBatteryVoltage.Number = pointMinVoltage + 1;
-                bMSData.MinBatteryVoltage.FValue = FValuem_MIN_btemp;
+                bMSData.MinBatteryVoltage.FValue = minVoltage;
 
 
 
@@ -189,9 +189,9 @@ namespace ZenriVia
 
                 // Temperatures carry an offset of 50: a raw 75 is 25. Seeding from the first
                 // sensor makes sensor 1 the default extreme. Ties keep the lower number.
-                int Value_Max_temp = data[0] - 50;//计算最大值
-                int pointMinTempNo = 0;
-                int Value_Min_temp = data[0] - 50;//计算最小值
+                int maxTemp = data[0] - 50;//计算最大值
+                int pointMinTemp = 0;
+                int minTemp = data[0] - 50;//计算最小值
 
                 for (int i = 0; i < TemperatureCount; i++)
                 {
@@ -201,27 +201,27 @@ namespace ZenriVia
                     bMSData.BatteryTemperature[i].IValue = data[i] - 50;
 
 
-                    if (Value_Max_temp < bMSData.BatteryTemperature[i].IValue)
+                    if (maxTemp < bMSData.BatteryTemperature[i].IValue)
                     {
-                        Value_Max_temp = bMSData.BatteryTemperature[i].IValue;
+                        maxTemp = bMSData.BatteryTemperature[i].IValue;
                         pointMaxTemp = i;
                     }
 
-                    if (Value_Min_temp > bMSData.BatteryTemperature[i].IValue)
+                    if (minTemp > bMSData.BatteryTemperature[i].IValue)
                     {
-                        Value_Min_temp = bMSData.BatteryTemperature[i].IValue;
-                        pointMinTempNo = i;
+                        minTemp = bMSData.BatteryTemperature[i].IValue;
+                        pointMinTemp = i;
                     }
                 }
                 bMSData.MaxBatteryTemperature = new BatteryData();
                 bMSData.MaxBatteryTemperature.CSCNum = 0;
                 bMSData.MaxBatteryTemperature.Number = pointMaxTemp + 1;
-                bMSData.MaxBatteryTemperature.IValue = Value_Max_temp;
+                bMSData.MaxBatteryTemperature.IValue = maxTemp;
 
                 bMSData.MinBatteryTemperature = new BatteryData();
                 bMSData.MinBatteryTemperature.CSCNum = 0;
-                bMSData.MinBatteryTemperature.Number = pointMinTempNo + 1;
-                bMSData.MinBatteryTemperature.IValue = Value_Min_temp;
+                bMSData.MinBatteryTemperature.Number = pointMinTemp + 1;
+                bMSData.MinBatteryTemperature.IValue = minTemp;
 
 
 
@@ -393,15 +393,6 @@ namespace ZenriVia
                 return;
             }
 
-            ushort[] TimerDate = new ushort[6];
-
-            TimerDate[0] = data[0];
-            TimerDate[1] = data[1];
-            TimerDate[2] = data[2];
-            TimerDate[3] = data[3];
-            TimerDate[4] = data[4];
-            TimerDate[5] = data[5];
-
             // The six registers are shown unscaled, in register order.
             txTextBox5.Text = data[0].ToString();
             txTextBox6.Text = data[1].ToString();
@@ -428,9 +419,9 @@ namespace ZenriVia
                 // third is the value.
                 for (int i = 0; i < 60;)
                 {
-                    int temp = data[i] >> 8 & 0xff;
+                    int faultcode = data[i] >> 8 & 0xff;
                     // A code of 0 or 0xFF marks the end of the list.
-                    if (temp == 0xff || temp == 0)
+                    if (faultcode == 0xff || faultcode == 0)
                     {
                         g_receive_flag = 0;
                         break;
@@ -439,48 +430,43 @@ namespace ZenriVia
                     int devtype = data[i + 1] >> 8 & 0xff;
                     string devcsc = (data[i + 1] & 0xff).ToString();
                     string val;
-                    if (temp == 9 || temp == 10 || temp == 18 || temp == 19 || (24 <= temp && temp <= 28) || temp == 33)
+                    if (faultcode == 9 || faultcode == 10 || faultcode == 18 || faultcode == 19 || (24 <= faultcode && faultcode <= 28) || faultcode == 33)
                     {
                         // These codes carry an offset of 50, so a raw 75 shows as 25.
-                        decimal a = Convert.ToDecimal(data[i + 2] - 50);
-                        val = a.ToString();
+                        val = Convert.ToDecimal(data[i + 2] - 50).ToString();
                     }
-                    else if (temp == 3 || temp == 4 || temp == 31)
+                    else if (faultcode == 3 || faultcode == 4 || faultcode == 31)
                     {
                         // A raw 10123 shows as 12.3 and a raw 9877 as -12.3.
-                        decimal a = Convert.ToDecimal(data[i + 2]) / 10 - 1000;
-                        val = a.ToString();
+                        val = (Convert.ToDecimal(data[i + 2]) / 10 - 1000).ToString();
                     }
-                    else if (temp == 1 || temp == 2)
+                    else if (faultcode == 1 || faultcode == 2)
                     {
                         // A raw 1234 shows as 12.34.
-                        decimal a = Convert.ToDecimal (data[i + 2]) / 100;
-                        val = a.ToString();
+                        val = (Convert.ToDecimal(data[i + 2]) / 100).ToString();
                     }
-                    else if (temp == 5 || temp == 6)
+                    else if (faultcode == 5 || faultcode == 6)
                     {
                         // A raw 33000 shows as 3.3.
-                        decimal a = Convert.ToDecimal(data[i + 2] )/ 10000;
-                        val = a.ToString();
+                        val = (Convert.ToDecimal(data[i + 2]) / 10000).ToString();
                     }
-                    else if (temp == 11)
+                    else if (faultcode == 11)
                     {
-                        decimal a = Convert.ToDecimal(data[i + 2]) / 10;
-                        val = a.ToString();
+                        val = (Convert.ToDecimal(data[i + 2]) / 10).ToString();
                     }
                     else
                     {
                         val = (data[i + 2]).ToString();
                     }
-                    string name = temp.ToString();
+                    string name = faultcode.ToString();
                     // Codes beyond the FaultName table are shown as their number.
-                    if (temp < protocol.FaultName.Length)
+                    if (faultcode < protocol.FaultName.Length)
                     {
-                        name = (protocol.FaultName[temp]);
+                        name = (protocol.FaultName[faultcode]);
                     }
                     // Only code 0x11 shows the device type by name in the third column. Other
                     // codes put "0" there and the raw type in the fourth.
-                    if (temp == 0x11)
+                    if (faultcode == 0x11)
                     {
                         try
                         {
@@ -642,34 +628,34 @@ namespace ZenriVia
             }
             switch (protocol.Request.RegAddress)
             {
-                case 0x100:
+                case BMSProtocol.BMSVersionRegisterStartAddress:
                     BMSVersionShow(response.Data);
                     autoResetEvent.Set();
                     break;
-                case 0x001:
+                case BMSProtocol.BMSOverviewRegisterStartAddress:
                     BMSOverviewShow(response.Data);
                     autoResetEvent.Set();
                     break;
-                case 0x1000:
+                case BMSProtocol.BatteryVoltageRegisterStartAddress:
                     BatteryVoltageShow(response.Data);
                     autoResetEvent.Set();
                     break;
-                case 0x2000:
+                case BMSProtocol.BatteryTemperatureRegisterStartAddress:
                     BatteryTemperatureShow(response.Data);
                     autoResetEvent.Set();
                     break;
-                case 0x7900:
+                case BMSProtocol.BMSTimeStartAddress:
                     this.Invoke(new MethodInvoker(() => BmsTimerShow(response.Data)));
                     autoResetEvent.Set();
                     break;
-                case 0x3000:
+                case BMSProtocol.BoardTemperatureRegisterStartAddress:
                     // Board temperatures are only stored for version type "77".
                     if (versiontype == "77")
                     {
                         BoardTemperatureShow(response.Data);
                     }
                     break;
-                case 0x4000:
+                case BMSProtocol.AmbientTemperatureRegisterStartAddress:
                     // Ambient temperatures are kept for the radioButton2 layout or version type
                     // "77".
                     if (this.radioButton2.Checked || this.versiontype == "77")
@@ -678,7 +664,7 @@ namespace ZenriVia
                         autoResetEvent.Set();
                     }
                     break;
-                case 0x200:
+                case BMSProtocol.BMSAlarmAndFaultRegisterStartAddress:
                     {
                         try
                         {

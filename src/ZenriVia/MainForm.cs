@@ -385,8 +385,8 @@ namespace ZenriVia
                 this.tButtonRefreshCom.Enabled = true;
                 this.tcReceiveTime.Enabled = true;
                 this.tRadioComOpenStatus.Checked = false;
-                toolStripStatusLabelTX.Text = string.Format(""+0);
-                toolStripStatusLabelRX.Text = string.Format(""+0);
+                toolStripStatusLabelTX.Text = "0";
+                toolStripStatusLabelRX.Text = "0";
             }
             else
             {
@@ -394,7 +394,6 @@ namespace ZenriVia
                 this.tcBoxComName.Enabled = false;
                 this.tcBoxComBaudRate.Enabled = false;
                 this.tcBoxComDataBits.Enabled = false;
-                this.tButtonRefreshCom.Enabled = false;
                 this.tButtonRefreshCom.Enabled = false;
                 this.tcBoxComParity.Enabled = false;
                 this.tcBoxStopBits.Enabled = false;
@@ -520,38 +519,35 @@ namespace ZenriVia
                     tranbuf = tranbuf + tranlate_str("充电") + " " + bms.Relay5State+",";
 
                 }
-                list.Add(string.Format("{0}", tranbuf));
+                list.Add(tranbuf);
                 // Both branches write the same one-space column, so the column count stays the
                 // same for either radio button.
                 if (radioButton1.Checked)
                 {
-                    list.Add(string.Format("{0}", " "));
+                    list.Add(" ");
                 }
                 else
                 {
-                    list.Add(string.Format("{0}", " "));
+                    list.Add(" ");
                 }
                 // The cell and sensor counts come from these text boxes, not from the reply. Empty
                 // or non-numeric text throws FormatException. A count larger than the arrays
                 // throws IndexOutOfRangeException. In both cases the row is dropped. VoltageCount
                 // set here also decides how many rows SetBatteryVoltageControl draws.
-                ushort num1 = Convert.ToUInt16(txTextBox11.Text);
-                VoltageCount = num1;
+                VoltageCount = Convert.ToUInt16(txTextBox11.Text);
                 for (int i = 0; i < VoltageCount; i++)
                 {
                     list.Add(string.Format("{0:F3}", bMSData.BatteryVoltage[i].FValue));
                 }
-                ushort num2 = Convert.ToUInt16(txTextBox12.Text);
-                TemperatureCount = num2;
+                TemperatureCount = Convert.ToUInt16(txTextBox12.Text);
                 for (int i=0;i< TemperatureCount; i++)
                 {
                     list.Add(bMSData.BatteryTemperature[i].IValue.ToString());
                 }
                 HisCSVFileWriter(list);
             }
-            catch(Exception e)
+            catch
             {
-                string aa = e.ToString();
             }
         }
 
@@ -695,9 +691,8 @@ namespace ZenriVia
                     SetBMSOverviewControl(bMSData);
                 }));
             }
-            catch(Exception e)
+            catch
             {
-                string str=e.ToString();
             }
             // This sits outside the try, so the flag is cleared even when parsing fails.
             g_receive_flag = 0;
