@@ -740,7 +740,7 @@ namespace ZenriVia
                     // code, level, unit/event byte, cell number, then a big-endian 16-bit value.
                     // For i = 2 the year is data[29] and the value is data[39..40].
                     int year = data[5 + 12 * i] + 2000;
-                    string time = year.ToString() + "/" + data[6 + 12 * i].ToString() + "/" + data[7 + 12 * i].ToString() + "-" + data[8 + 12 * i].ToString() + ":" + data[9 + 12 * i].ToString() + ":" + data[10 + 12 * i].ToString();
+                    string eventtime = year.ToString() + "/" + data[6 + 12 * i].ToString() + "/" + data[7 + 12 * i].ToString() + "-" + data[8 + 12 * i].ToString() + ":" + data[9 + 12 * i].ToString() + ":" + data[10 + 12 * i].ToString();
                     string faultname;
                     // Codes past the end of FaultName are written as their number.
                     if (data[11 + 12 * i] < protocol.FaultName.Length)
@@ -761,29 +761,29 @@ namespace ZenriVia
                     // raw 75 reads as 25 (offset 50). Codes 3 and 4 turn 10125 into 12.5, and
                     // codes 1 and 2 turn 3650 into 36.5. Codes 5 and 6 divide by 10000 and code 11
                     // by 10; all others are written raw.
-                    int faultflag = data[11 + 12 * i];
+                    int faultcode = data[11 + 12 * i];
                     //log86 温度，计数 1 偏移50
-                    if( faultflag==9 || faultflag == 10|| faultflag == 18|| faultflag == 19|| (faultflag>23 && faultflag < 29) || faultflag == 33)
+                    if( faultcode==9 || faultcode == 10|| faultcode == 18|| faultcode == 19|| (faultcode>23 && faultcode < 29) || faultcode == 33)
                     {
                         value = val - 50;
                     }
                     //计数 0.1 偏移 -1000
-                    else if(faultflag == 3|| faultflag == 4)
+                    else if(faultcode == 3|| faultcode == 4)
                     {
                         value = (decimal)val / 10 - 1000;
                     }
                     //计数0.01
-                    else if (faultflag == 1 || faultflag == 2)
+                    else if (faultcode == 1 || faultcode == 2)
                     {
                         value = (decimal)val / 100;
                     }
                     //计数0.0001
-                    else if (faultflag == 5 || faultflag == 6)
+                    else if (faultcode == 5 || faultcode == 6)
                     {
                         value = (decimal)val / 10000;
                     }
                     //计数0.1
-                    else if (faultflag == 11)
+                    else if (faultcode == 11)
                     {
                         value = (decimal)val / 10;
                     }
@@ -826,7 +826,7 @@ namespace ZenriVia
            
                     // Column order is slave number, device, cell number, the same as the header
                     // written by txButton9_Click.
-                    row = time + "," + faultname + "," + faultlevel + "," + slavenumber + "," + devCode + "," + cellnumber + "," + faultvalue;
+                    row = eventtime + "," + faultname + "," + faultlevel + "," + slavenumber + "," + devCode + "," + cellnumber + "," + faultvalue;
                     // Each row reopens the file in append mode as GB2312, so the file must stay
                     // writable for the whole export.
                     using (StreamWriter writetext = new StreamWriter(LogFilePath, true, Encoding.GetEncoding("gb2312")))
@@ -949,7 +949,7 @@ namespace ZenriVia
             g_sendflag = 8;
         }
 
-        private void Send_Upgrade_Data()
+        private void Answer_Upgrade_Request()
         {
             string file = this.txTextBox13.Text; 
             if (txButton11.Enabled != true)

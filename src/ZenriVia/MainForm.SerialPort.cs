@@ -547,7 +547,7 @@ namespace ZenriVia
             {
 
                 Receive_Upgrade_Command();
-                Send_Upgrade_Data();    //发升级请求回复帧
+                Answer_Upgrade_Request();    //发升级请求回复帧
 
                 if (m_update_step == 2)  //出现升级后，第一帧数据未发出，消息错乱，进行软件重启
                 {
